@@ -7,9 +7,7 @@ using System.Data.SqlClient;
 using System.Drawing.Imaging;
 using Guest;
 using Budgets;
-using ACLs;
 using Common;
-using AccountUsers;
 
 namespace Event
 {
@@ -411,11 +409,7 @@ namespace Event
                 lSqlParam[2] = new SqlParameter("@UpdatedBy", SqlDbType.BigInt);
                 lSqlParam[2].Value = vUserId;
                 lSqlParam[3] = new SqlParameter("@UpdatedOn", SqlDbType.DateTime);
-                // This format puts the day first, unlike the other methods, which send yyyy-MM-dd.
-                // The provider has to turn the string back into a DateTime. A day above 12, such
-                // as 25-03-..., can fail to convert, and a day of 12 or less can be read with day
-                // and month swapped. The method then returns false with the message in ErrorLog.
-                lSqlParam[3].Value = Convert.ToDateTime(System.DateTime.Now).ToString("dd-MM-yyyy HH:mm:ss");
+                lSqlParam[3].Value = Convert.ToDateTime(System.DateTime.Now).ToString("yyyy-MM-dd HH:mm:ss");
                 ocSql.ExecuteNonQuery(ocSql.connString(), CommandType.StoredProcedure, lStrQuery, lSqlParam);
                 return true;
             }
@@ -824,6 +818,514 @@ namespace Event
                 cErrorLog = "db_StoreEventTable :" + ex.Message;
                 return false;
             }
+        }
+
+        public DataTable GetTableType()
+        {
+            SqlConnection lSqlCnn = null;
+            try
+            {
+                ClearErrors();
+                DataTable dt = new DataTable();
+                dt.Columns.Add("TableTypeId");
+                dt.Columns.Add("TableTypeName");
+                string lStrQuery = "spGetTableType";
+                lSqlCnn = ocSql.OpenDatabaseConnection();
+                SqlDataReader dr = ocSql.ExecuteReader(lSqlCnn, CommandType.StoredProcedure, lStrQuery);
+                while (dr.Read())
+                {
+                    dt.Rows.Add(dr["Id"], dr["Table_Type"]);
+                }
+                dr.Close();
+                return dt;
+            }
+            catch (Exception ex)
+            {
+                cErrorFlag = true;
+                cErrorLog = "DB_GetTableType :" + ex.Message;
+                return null;
+            }
+            finally
+            {
+                ocSql.CloseDatabaseConncetion(lSqlCnn);
+            }
+        }
+        public DataTable GetRelationMaster()
+        {
+            SqlConnection lSqlCnn = null;
+            try
+            {
+                ClearErrors();
+                DataTable dt = new DataTable();
+                dt.Columns.Add("RelationId");
+                dt.Columns.Add("RelationName");
+                string lStrQuery = "spGetRelationMaster";
+                lSqlCnn = ocSql.OpenDatabaseConnection();
+                SqlDataReader dr = ocSql.ExecuteReader(lSqlCnn, CommandType.StoredProcedure, lStrQuery);
+                while (dr.Read())
+                {
+                    dt.Rows.Add(dr["Id"], dr["Relation_Name"]);
+                }
+                dr.Close();
+                return dt;
+            }
+            catch (Exception ex)
+            {
+                cErrorFlag = true;
+                cErrorLog = "DB_GetRelationMaster :" + ex.Message;
+                return null;
+            }
+            finally
+            {
+                ocSql.CloseDatabaseConncetion(lSqlCnn);
+            }
+        }
+        /// <summary>
+        /// The type of the event, by id and name.
+        /// </summary>
+        public DataTable GetEventTypename(int vEventId)
+        {
+            SqlConnection lSqlCnn = null;
+            try
+            {
+                ClearErrors();
+                DataTable dt = new DataTable();
+                dt.Columns.Add("EventTypeId");
+                dt.Columns.Add("EventTypeName");
+                string lStrQuery = "spGetEventTypename";
+                SqlParameter[] lSqlParam = new SqlParameter[1];
+                lSqlParam[0] = new SqlParameter("@EventId", SqlDbType.BigInt);
+                lSqlParam[0].Value = vEventId;
+                lSqlCnn = ocSql.OpenDatabaseConnection();
+                SqlDataReader dr = ocSql.ExecuteReader(lSqlCnn, CommandType.StoredProcedure, lStrQuery, lSqlParam);
+                while (dr.Read())
+                {
+                    dt.Rows.Add(dr["Id"], dr["Event_Type"]);
+                }
+                dr.Close();
+                return dt;
+            }
+            catch (Exception ex)
+            {
+                cErrorFlag = true;
+                cErrorLog = "DB_GetEventTypename :" + ex.Message;
+                return null;
+            }
+            finally
+            {
+                ocSql.CloseDatabaseConncetion(lSqlCnn);
+            }
+        }
+        /// <summary>
+        /// The users who host the event, one row each.
+        /// </summary>
+        public DataTable GetEventHosts(int vEventId)
+        {
+            SqlConnection lSqlCnn = null;
+            try
+            {
+                ClearErrors();
+                DataTable dt = new DataTable();
+                dt.Columns.Add("UserId");
+                string lStrQuery = "spGetEventHosts";
+                SqlParameter[] lSqlParam = new SqlParameter[1];
+                lSqlParam[0] = new SqlParameter("@EventId", SqlDbType.BigInt);
+                lSqlParam[0].Value = vEventId;
+                lSqlCnn = ocSql.OpenDatabaseConnection();
+                SqlDataReader dr = ocSql.ExecuteReader(lSqlCnn, CommandType.StoredProcedure, lStrQuery, lSqlParam);
+                while (dr.Read())
+                {
+                    dt.Rows.Add(dr["User_Id"]);
+                }
+                dr.Close();
+                return dt;
+            }
+            catch (Exception ex)
+            {
+                cErrorFlag = true;
+                cErrorLog = "DB_GetEventHosts :" + ex.Message;
+                return null;
+            }
+            finally
+            {
+                ocSql.CloseDatabaseConncetion(lSqlCnn);
+            }
+        }
+        /// <summary>
+        /// The companions the user brings to the event, one row each.
+        /// </summary>
+        public DataTable GetUserCompanionList(int vUserId, int vEventId)
+        {
+            SqlConnection lSqlCnn = null;
+            try
+            {
+                ClearErrors();
+                DataTable dt = new DataTable();
+                dt.Columns.Add("UserId");
+                string lStrQuery = "spGetUserCompanionList";
+                SqlParameter[] lSqlParam = new SqlParameter[2];
+                lSqlParam[0] = new SqlParameter("@UserId", SqlDbType.BigInt);
+                lSqlParam[0].Value = vUserId;
+                lSqlParam[1] = new SqlParameter("@EventId", SqlDbType.BigInt);
+                lSqlParam[1].Value = vEventId;
+                lSqlCnn = ocSql.OpenDatabaseConnection();
+                SqlDataReader dr = ocSql.ExecuteReader(lSqlCnn, CommandType.StoredProcedure, lStrQuery, lSqlParam);
+                while (dr.Read())
+                {
+                    dt.Rows.Add(dr["User_Id"]);
+                }
+                dr.Close();
+                return dt;
+            }
+            catch (Exception ex)
+            {
+                cErrorFlag = true;
+                cErrorLog = "DB_GetUserCompanionList :" + ex.Message;
+                return null;
+            }
+            finally
+            {
+                ocSql.CloseDatabaseConncetion(lSqlCnn);
+            }
+        }
+        /// <summary>
+        /// One occasion with its table set-up and how many of its guests attend, do not attend or
+        /// have not answered yet. An unknown occasion gives an empty table.
+        /// </summary>
+        public DataTable GetEventDetailsById(int vOccId, int vEventId)
+        {
+            SqlConnection lSqlCnn = null;
+            try
+            {
+                ClearErrors();
+                DataTable dt = new DataTable();
+                dt.Columns.Add("EventId");
+                dt.Columns.Add("VenueId");
+                dt.Columns.Add("VenueName");
+                dt.Columns.Add("EventName");
+                dt.Columns.Add("EventDate", typeof(DateTime));
+                dt.Columns.Add("EventTime", typeof(DateTime));
+                dt.Columns.Add("Discription");
+                dt.Columns.Add("TableTypeId");
+                dt.Columns.Add("TableTyppe");
+                dt.Columns.Add("NoOfTable");
+                dt.Columns.Add("ChairTable");
+                dt.Columns.Add("AttendCount");
+                dt.Columns.Add("NotAttendCount");
+                dt.Columns.Add("WaitingCount");
+                dt.Columns.Add("EventImage");
+                dt.Columns.Add("VenueAddress");
+                string lStrQuery = "spGetEventDetailsById";
+                SqlParameter[] lSqlParam = new SqlParameter[2];
+                lSqlParam[0] = new SqlParameter("@OccId", SqlDbType.BigInt);
+                lSqlParam[0].Value = vOccId;
+                lSqlParam[1] = new SqlParameter("@EventId", SqlDbType.BigInt);
+                lSqlParam[1].Value = vEventId;
+                lSqlCnn = ocSql.OpenDatabaseConnection();
+                SqlDataReader dr = ocSql.ExecuteReader(lSqlCnn, CommandType.StoredProcedure, lStrQuery, lSqlParam);
+                while (dr.Read())
+                {
+                    dt.Rows.Add(dr["Id"],
+                        dr["Venue_Id"],
+                        dr["Venue_Name"],
+                        dr["Occ_Name"],
+                        dr["Occ_Date"],
+                        dr["Occ_Time"],
+                        dr["Discription"],
+                        dr["TableType_Id"],
+                        dr["Table_Type"],
+                        dr["No_Of_Table"],
+                        dr["Chair_Table"],
+                        dr["Attend_Count"],
+                        dr["NotAttend_Count"],
+                        dr["Waiting_Count"],
+                        dr["Event_Image"],
+                        dr["Venue_Address"]
+                        );
+                }
+                dr.Close();
+                return dt;
+            }
+            catch (Exception ex)
+            {
+                cErrorFlag = true;
+                cErrorLog = "DB_GetEventDetailsById :" + ex.Message;
+                return null;
+            }
+            finally
+            {
+                ocSql.CloseDatabaseConncetion(lSqlCnn);
+            }
+        }
+        /// <summary>
+        /// The event's name; "" when there is none or on failure.
+        /// </summary>
+        public string GetEventName(int vEventId)
+        {
+            try
+            {
+                ClearErrors();
+                string lStrQuery = "spGetEventName";
+                SqlParameter[] lSqlParam = new SqlParameter[1];
+                lSqlParam[0] = new SqlParameter("@EventId", SqlDbType.BigInt);
+                lSqlParam[0].Value = vEventId;
+                return Convert.ToString(ocSql.ExecuteScalar(ocSql.connString(), CommandType.StoredProcedure, lStrQuery, lSqlParam));
+            }
+            catch (Exception ex)
+            {
+                cErrorFlag = true;
+                cErrorLog = "DB_GetEventName :" + ex.Message;
+                return string.Empty;
+            }
+        }
+        /// <summary>
+        /// 1 when the user wants to be told of changes to the occasions they answered, else 0.
+        /// </summary>
+        public int CheckUserAttNotAttNoti(int vUserId)
+        {
+            try
+            {
+                ClearErrors();
+                string lStrQuery = "spCheckUserAttNotAttNoti";
+                SqlParameter[] lSqlParam = new SqlParameter[1];
+                lSqlParam[0] = new SqlParameter("@UserId", SqlDbType.BigInt);
+                lSqlParam[0].Value = vUserId;
+                return Convert.ToInt32(ocSql.ExecuteScalar(ocSql.connString(), CommandType.StoredProcedure, lStrQuery, lSqlParam));
+            }
+            catch (Exception ex)
+            {
+                cErrorFlag = true;
+                cErrorLog = "DB_CheckUserAttNotAttNoti :" + ex.Message;
+                return 0;
+            }
+        }
+        public bool StoreEventImage(int vOccId, string vImageName, int vImageId)
+        {
+            try
+            {
+                ClearErrors();
+                string lStrQuery = "spStoreEventImage";
+                SqlParameter[] lSqlParam = new SqlParameter[3];
+                lSqlParam[0] = new SqlParameter("@OccId", SqlDbType.BigInt);
+                lSqlParam[0].Value = vOccId;
+                lSqlParam[1] = new SqlParameter("@ImageName", SqlDbType.NVarChar);
+                lSqlParam[1].Value = vImageName;
+                lSqlParam[2] = new SqlParameter("@ImageId", SqlDbType.BigInt);
+                lSqlParam[2].Value = vImageId;
+                ocSql.ExecuteNonQuery(ocSql.connString(), CommandType.StoredProcedure, lStrQuery, lSqlParam);
+                return true;
+            }
+            catch (Exception ex)
+            {
+                cErrorFlag = true;
+                cErrorLog = "DB_StoreEventImage :" + ex.Message;
+                return false;
+            }
+        }
+        /// <summary>
+        /// The id of the table set-up stored by StoreEventTable with the same values; 0 when none
+        /// matches or on failure.
+        /// </summary>
+        public int GetEventTableId(int vOccId, int vTableType, int vNoOfTable, int vChairsPerTable,
+                    int vCreatedBy, DateTime vCreatedOn, int vEventId)
+        {
+            try
+            {
+                ClearErrors();
+                string lStrQuery = "spGetEventTableId";
+                return Convert.ToInt32(ocSql.ExecuteScalar(ocSql.connString(), CommandType.StoredProcedure, lStrQuery,
+                    OccTableParams(vOccId, vTableType, vNoOfTable, vChairsPerTable, vCreatedBy, vCreatedOn, vEventId)));
+            }
+            catch (Exception ex)
+            {
+                cErrorFlag = true;
+                cErrorLog = "DB_GetEventTableId :" + ex.Message;
+                return 0;
+            }
+        }
+        public bool UpdateEventTable(int vOccId, int vTableType, int vNoOfTable, int vChairsPerTable,
+                    int vUpdatedBy, DateTime vUpdatedOn, int vEventId)
+        {
+            try
+            {
+                ClearErrors();
+                string lStrQuery = "spUpdateEventTable";
+                ocSql.ExecuteNonQuery(ocSql.connString(), CommandType.StoredProcedure, lStrQuery,
+                    OccTableParams(vOccId, vTableType, vNoOfTable, vChairsPerTable, vUpdatedBy, vUpdatedOn, vEventId));
+                return true;
+            }
+            catch (Exception ex)
+            {
+                cErrorFlag = true;
+                cErrorLog = "DB_UpdateEventTable :" + ex.Message;
+                return false;
+            }
+        }
+        /// <summary>
+        /// Logs the table set-up the occasion had before an edit.
+        /// </summary>
+        public bool StoreEventTablelog(int vOccId, int vTableType, int vNoOfTable, int vChairsPerTable,
+                    int vCreatedBy, DateTime vCreatedOn, int vEventId)
+        {
+            try
+            {
+                ClearErrors();
+                string lStrQuery = "spStoreEventTableLog";
+                ocSql.ExecuteNonQuery(ocSql.connString(), CommandType.StoredProcedure, lStrQuery,
+                    OccTableParams(vOccId, vTableType, vNoOfTable, vChairsPerTable, vCreatedBy, vCreatedOn, vEventId));
+                return true;
+            }
+            catch (Exception ex)
+            {
+                cErrorFlag = true;
+                cErrorLog = "DB_StoreEventTablelog :" + ex.Message;
+                return false;
+            }
+        }
+        private SqlParameter[] OccTableParams(int vOccId, int vTableType, int vNoOfTable, int vChairsPerTable,
+                    int vCreatedBy, DateTime vCreatedOn, int vEventId)
+        {
+            SqlParameter[] lSqlParam = new SqlParameter[7];
+            lSqlParam[0] = new SqlParameter("@OccId", SqlDbType.BigInt);
+            lSqlParam[0].Value = vOccId;
+            lSqlParam[1] = new SqlParameter("@TableType", SqlDbType.Int);
+            lSqlParam[1].Value = vTableType;
+            lSqlParam[2] = new SqlParameter("@NoOfTable", SqlDbType.Int);
+            lSqlParam[2].Value = vNoOfTable;
+            lSqlParam[3] = new SqlParameter("@chairTable", SqlDbType.Int);
+            lSqlParam[3].Value = vChairsPerTable;
+            lSqlParam[4] = new SqlParameter("@CreatedBy", SqlDbType.BigInt);
+            lSqlParam[4].Value = vCreatedBy;
+            lSqlParam[5] = new SqlParameter("@CreatedOn", SqlDbType.DateTime);
+            lSqlParam[5].Value = vCreatedOn.ToString("yyyy-MM-dd HH:mm:ss");
+            lSqlParam[6] = new SqlParameter("@EventId", SqlDbType.BigInt);
+            lSqlParam[6].Value = vEventId;
+            return lSqlParam;
+        }
+        public bool StoreTableMaster(int vTableId, string vTableName, int vEventId, int vChairsPerTable,
+                    int vCreatedBy, DateTime vCreatedOn, int vTableType)
+        {
+            try
+            {
+                ClearErrors();
+                string lStrQuery = "spStoreTableMaster";
+                ocSql.ExecuteNonQuery(ocSql.connString(), CommandType.StoredProcedure, lStrQuery,
+                    TableMasterParams(vTableId, vTableName, vEventId, vChairsPerTable, vCreatedBy, vCreatedOn, vTableType));
+                return true;
+            }
+            catch (Exception ex)
+            {
+                cErrorFlag = true;
+                cErrorLog = "DB_StoreTableMaster :" + ex.Message;
+                return false;
+            }
+        }
+        /// <summary>
+        /// The id of the table stored by StoreTableMaster with the same values; 0 when none
+        /// matches or on failure.
+        /// </summary>
+        public int GetTableMasterId(int vTableId, string vTableName, int vEventId, int vChairsPerTable,
+                    int vCreatedBy, DateTime vCreatedOn, int vTableType)
+        {
+            try
+            {
+                ClearErrors();
+                string lStrQuery = "spGetTableMasterId";
+                return Convert.ToInt32(ocSql.ExecuteScalar(ocSql.connString(), CommandType.StoredProcedure, lStrQuery,
+                    TableMasterParams(vTableId, vTableName, vEventId, vChairsPerTable, vCreatedBy, vCreatedOn, vTableType)));
+            }
+            catch (Exception ex)
+            {
+                cErrorFlag = true;
+                cErrorLog = "DB_GetTableMasterId :" + ex.Message;
+                return 0;
+            }
+        }
+        private SqlParameter[] TableMasterParams(int vTableId, string vTableName, int vEventId, int vChairsPerTable,
+                    int vCreatedBy, DateTime vCreatedOn, int vTableType)
+        {
+            SqlParameter[] lSqlParam = new SqlParameter[7];
+            lSqlParam[0] = new SqlParameter("@TableId", SqlDbType.BigInt);
+            lSqlParam[0].Value = vTableId;
+            lSqlParam[1] = new SqlParameter("@TableName", SqlDbType.NVarChar);
+            lSqlParam[1].Value = vTableName;
+            lSqlParam[2] = new SqlParameter("@EventId", SqlDbType.BigInt);
+            lSqlParam[2].Value = vEventId;
+            lSqlParam[3] = new SqlParameter("@NoOfChair", SqlDbType.Int);
+            lSqlParam[3].Value = vChairsPerTable;
+            lSqlParam[4] = new SqlParameter("@CreatedBy", SqlDbType.BigInt);
+            lSqlParam[4].Value = vCreatedBy;
+            lSqlParam[5] = new SqlParameter("@CreatedOn", SqlDbType.DateTime);
+            lSqlParam[5].Value = vCreatedOn.ToString("yyyy-MM-dd HH:mm:ss");
+            lSqlParam[6] = new SqlParameter("@TableTypeId", SqlDbType.Int);
+            lSqlParam[6].Value = vTableType;
+            return lSqlParam;
+        }
+        public bool UpdateEventMaster(int vOccId, int vVenueId, DateTime vEventDate, DateTime vEventTime, string vEventName,
+                    string vDiscription, int vUpdatedBy, DateTime vUpdatedOn, int vEventId)
+        {
+            try
+            {
+                ClearErrors();
+                string lStrQuery = "spUpdateEvent";
+                ocSql.ExecuteNonQuery(ocSql.connString(), CommandType.StoredProcedure, lStrQuery,
+                    OccParams(vOccId, vVenueId, vEventDate, vEventTime, vEventName, vDiscription, vUpdatedBy, vUpdatedOn, vEventId));
+                return true;
+            }
+            catch (Exception ex)
+            {
+                cErrorFlag = true;
+                cErrorLog = "DB_UpdateEventMaster :" + ex.Message;
+                return false;
+            }
+        }
+        /// <summary>
+        /// Logs the values the occasion had before an edit.
+        /// </summary>
+        public bool StoreEventMasterlog(int vOccId, int vVenueId, DateTime vEventDate, DateTime vEventTime, string vEventName,
+                    string vDiscription, int vCreatedBy, DateTime vCreatedOn, int vEventId)
+        {
+            try
+            {
+                ClearErrors();
+                string lStrQuery = "spStoreEventLog";
+                ocSql.ExecuteNonQuery(ocSql.connString(), CommandType.StoredProcedure, lStrQuery,
+                    OccParams(vOccId, vVenueId, vEventDate, vEventTime, vEventName, vDiscription, vCreatedBy, vCreatedOn, vEventId));
+                return true;
+            }
+            catch (Exception ex)
+            {
+                cErrorFlag = true;
+                cErrorLog = "DB_StoreEventMasterlog :" + ex.Message;
+                return false;
+            }
+        }
+        /// <summary>
+        /// The occasion's values, formatted as StoreEventMaster sends them.
+        /// </summary>
+        private SqlParameter[] OccParams(int vOccId, int vVenueId, DateTime vEventDate, DateTime vEventTime, string vEventName,
+                    string vDiscription, int vCreatedBy, DateTime vCreatedOn, int vEventId)
+        {
+            SqlParameter[] lSqlParam = new SqlParameter[9];
+            lSqlParam[0] = new SqlParameter("@OccId", SqlDbType.BigInt);
+            lSqlParam[0].Value = vOccId;
+            lSqlParam[1] = new SqlParameter("@VenueId", SqlDbType.BigInt);
+            lSqlParam[1].Value = vVenueId;
+            lSqlParam[2] = new SqlParameter("@EventDate", SqlDbType.DateTime);
+            lSqlParam[2].Value = vEventDate.ToString("yyyy-MM-dd");
+            lSqlParam[3] = new SqlParameter("@EventTime", SqlDbType.DateTime);
+            lSqlParam[3].Value = vEventTime.ToString("1900-01-01 HH:mm");
+            lSqlParam[4] = new SqlParameter("@EventName", SqlDbType.NVarChar, 50);
+            lSqlParam[4].Value = vEventName;
+            lSqlParam[5] = new SqlParameter("@Discription", SqlDbType.NVarChar);
+            lSqlParam[5].Value = vDiscription;
+            lSqlParam[6] = new SqlParameter("@CreatedBy", SqlDbType.BigInt);
+            lSqlParam[6].Value = vCreatedBy;
+            lSqlParam[7] = new SqlParameter("@CreatedOn", SqlDbType.DateTime);
+            lSqlParam[7].Value = vCreatedOn.ToString("yyyy-MM-dd HH:mm:ss");
+            lSqlParam[8] = new SqlParameter("@EventId", SqlDbType.BigInt);
+            lSqlParam[8].Value = vEventId;
+            return lSqlParam;
         }
     }
 }

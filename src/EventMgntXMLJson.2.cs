@@ -98,7 +98,7 @@ namespace Event
                 DataTable dttype = ocEM.GetEventTypeAndSubTypeById(vEventId);
                 if (dttype == null)
                 {
-                    if (!ocEM.ErrorFlag)
+                    if (ocEM.ErrorFlag)
                     {
                         throw new Exception(ocEM.ErrorLog);
                     }
@@ -300,7 +300,7 @@ namespace Event
                 }
 
                 //insert for bride
-                DataTable odtgroombride = ocEM.GetEventBrideGroom(vEventId);
+                DataTable odtgroombride = ocEM.GetBrideGroomDataByEventId(vEventId);
                 if (odtgroombride == null)
                 {
                     throw new Exception(ocEM.ErrorLog);
@@ -391,7 +391,7 @@ namespace Event
 
                 //link event date with upstate event date
                 DateTime dtOccDate = new DateTime(1900, 1, 1);
-                DataTable dtoccdate = ocEM.GetEventOcc(vEventId);
+                DataTable dtoccdate = ocEM.GetOccReorderList(vEventId);
                 if (dtoccdate == null)
                 {
                     throw new Exception(ocEM.ErrorLog);
@@ -498,7 +498,7 @@ namespace Event
             try
             {
                 ClearErrors();
-                DataTable odt = ocEM.GetEventMaster(vEventId);
+                DataTable odt = ocEM.GetOccReorderList(vEventId);
                 if (odt == null)
                 {
                     throw new Exception(ocEM.ErrorLog);
@@ -703,7 +703,7 @@ namespace Event
                     throw new Exception(ocEM.ErrorLog);
                 }
 
-                DataTable dtgb = ocEM.GetEventBrideGroom(vEventId);
+                DataTable dtgb = ocEM.GetBrideGroomDataByEventId(vEventId);
                 if (dtgb == null)
                 {
                     throw new Exception(ocEM.ErrorLog);
@@ -856,7 +856,7 @@ namespace Event
                         }
                         //link event date with upstate event date
                         DateTime dtOccDate = new DateTime(1900, 1, 1);
-                        DataTable dtoccdate = ocEM.GetEventOcc(vEventId);
+                        DataTable dtoccdate = ocEM.GetOccReorderList(vEventId);
                         if (dtoccdate == null)
                         {
                             throw new Exception(ocEM.ErrorLog);

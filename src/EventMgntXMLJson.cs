@@ -13,11 +13,11 @@ namespace Event
         private bool cErrorFlag;
         private string cErrorLog;
 
-        private EventMgnt ocEM;
+        private EventMgntDBHelper ocEM;
         private Venue ocVenue;
         private Guest.GuestXMLJson ocGuest;
         private Budgets.BudgetMgnt ocBudget;
-        private TaskMaster.TaskMgnt ocTask;
+        private EventMgntDBHelper ocTask;
         private PhotoAlbum.PhotoAlbumCL ocPhoto;
         private Guest.Guest ocGuestNew;
 
@@ -46,11 +46,11 @@ namespace Event
 
         public EventMgntXMLJson()
         {
-            ocEM = new EventMgnt();
+            ocEM = new EventMgntDBHelper();
             ocVenue = new Venue();
             ocGuest = new Guest.GuestXMLJson();
             ocGuestNew = new Guest.Guest();
-            ocTask = new TaskMaster.TaskMgnt();
+            ocTask = new EventMgntDBHelper();
             ocPhoto = new PhotoAlbum.PhotoAlbumCL();
             ocBudget = new Budgets.BudgetMgnt();
         }
@@ -96,7 +96,7 @@ namespace Event
                 }
 
                 #region Bride Groom data getting
-                DataTable dtBrideGrroom = ocEM.GetEventBrideGroom(vEventId);
+                DataTable dtBrideGrroom = ocEM.GetBrideGroomDataByEventId(vEventId);
                 if (dtBrideGrroom == null)
                 {
                     throw new Exception(ocEM.ErrorLog);
@@ -256,9 +256,9 @@ namespace Event
                     DataTable dtGuestIdType = ocGuestNew.GetGuestIdAndType(UserEventId);
                     if (dtGuestIdType == null)
                     {
-                        if (ocGuest.ErrorFlag)
+                        if (ocGuestNew.ErrorFlag)
                         {
-                            throw new Exception(ocGuest.ErrorLog);
+                            throw new Exception(ocGuestNew.ErrorLog);
                         }
                     }
                     int gusetId = 0;
@@ -414,7 +414,7 @@ namespace Event
                 DataTable dtTab = ocEM.GetAllDefImages();
                 if (dtTab == null)
                 {
-                    if (!ocEM.ErrorFlag)
+                    if (ocEM.ErrorFlag)
                     {
                         throw new Exception(ocEM.ErrorLog);
                     }
@@ -474,7 +474,7 @@ namespace Event
                 DataTable dtEventTSType = ocEM.GetEventTypeAndSubTypeById(vEventId);
                 if (dtEventTSType == null)
                 {
-                    if (!ocEM.ErrorFlag)
+                    if (ocEM.ErrorFlag)
                     {
                         throw new Exception(ocEM.ErrorLog);
                     }
@@ -498,7 +498,7 @@ namespace Event
                 DataTable dtTab = ocEM.GetDefImage(cEvent, EType);
                 if (dtTab == null)
                 {
-                    if (!ocEM.ErrorFlag)
+                    if (ocEM.ErrorFlag)
                     {
                         throw new Exception(ocEM.ErrorLog);
                     }
@@ -690,7 +690,7 @@ namespace Event
             try
             {
                 ClearErrors();
-                DataTable dtEvents = ocEM.GetEventListForSignUp();
+                DataTable dtEvents = ocEM.GetAllEvents();
                 if (dtEvents == null)
                 {
                     throw new Exception(ocEM.ErrorLog);

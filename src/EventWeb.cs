@@ -11,7 +11,7 @@ namespace Event
     {
         private bool cErrorFlag;
         private string cErrorLog;
-        private EventDBWeb ocEMDB;
+        private EventMgntDBHelper ocEMDB;
         public void ClearErrors()
         {
             cErrorFlag = false;
@@ -32,7 +32,7 @@ namespace Event
 
         public EventWeb()
         {
-            ocEMDB = new EventDBWeb();
+            ocEMDB = new EventMgntDBHelper();
         }
 
         public DataTable GetEventBrideGroom(int vEventId)
@@ -42,7 +42,7 @@ namespace Event
                 // Errors are reset at the start of each call, so ErrorFlag reflects only the most
                 // recent lookup.
                 ClearErrors();
-                DataTable odt = ocEMDB.GetEventBrideGroom(vEventId);
+                DataTable odt = ocEMDB.GetBrideGroomDataByEventId(vEventId);
                 // A null table from the data layer counts as failure; its ErrorLog becomes the
                 // message.
                 if (odt == null)
@@ -91,7 +91,7 @@ namespace Event
             try
             {
                 ClearErrors();
-                DataTable odt = ocEMDB.GetEventCurrentStatusDate(vEventId);
+                DataTable odt = ocEMDB.GetEventDate(vEventId);
                 if (odt == null)
                 {
                     if (ocEMDB.ErrorFlag)

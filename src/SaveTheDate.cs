@@ -49,10 +49,10 @@ namespace Event
         /// </summary>
         Common.clsComman ocComm = new Common.clsComman();
         ErrorHandler.ErrorHandlerClass ocError = new ErrorHandler.ErrorHandlerClass();
-        EventMgnt ocEM;
+        EventMgntDBHelper ocEM;
         public SaveTheDate()
         {
-            ocEM = new EventMgnt();
+            ocEM = new EventMgntDBHelper();
         }
 
         /// <summary>
@@ -73,14 +73,13 @@ namespace Event
             try
             {
                 this.ClearErrors();
-                // When this returns false, the code throws only if this object's own ErrorFlag is
-                // set. The flag was cleared at the start of the method.
+                // When this returns false, the code throws if EventMgntDBHelper set its ErrorFlag.
                 bool flag = ocEM.InvalidSaveThedateDetails(vSTDId);
                 if (flag == false)
                 {
-                    if (this.ErrorFlag == true)
+                    if (ocEM.ErrorFlag == true)
                     {
-                        throw new Exception(this.ErrorLog);
+                        throw new Exception(ocEM.ErrorLog);
                     }
                 }
                 if (flag == true)
@@ -205,7 +204,7 @@ namespace Event
                 this.ClearErrors();
                 // Runs first because the name layers in the loop below need the bride and groom
                 // names. When there are no rows, both names stay empty.
-                DataTable dtB = ocEM.GetEventBrideGroom(vEventId);
+                DataTable dtB = ocEM.GetBrideGroomDataByEventId(vEventId);
                 if (dtB == null)
                 {
                     throw new Exception(ocEM.ErrorLog);

@@ -1,0 +1,6 @@
+namespace Budgets
+{
+    public class BudgetMgnt
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace PhotoAlbum
+{
+    public class PhotoAlbumCL
+    {
+    }
+}
