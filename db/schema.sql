@@ -13,3 +13,527 @@ CREATE FUNCTION "spGetTableType"() RETURNS TABLE ("Id" bigint, "Table_Type" varc
 LANGUAGE sql AS $$
     SELECT id, table_type FROM table_type_master ORDER BY id
 $$;
+
+-- Users, events and a user's link to an event --------------------------------------------------
+
+-- A person: a user of the app (guest type 1 or 2) or a guest who is not one (guest type 3).
+CREATE TABLE users (
+    id bigserial PRIMARY KEY,
+    first_name varchar(100) NOT NULL DEFAULT '',
+    last_name varchar(100) NOT NULL DEFAULT '',
+    phone_number varchar(50) NOT NULL DEFAULT '',
+    dialing_code varchar(10) NOT NULL DEFAULT '',
+    guest_type integer NOT NULL DEFAULT 1,
+    user_status integer NOT NULL DEFAULT 1,
+    gender_id integer NOT NULL DEFAULT 0,
+    adult_status integer NOT NULL DEFAULT 1,
+    user_image varchar(100) NOT NULL DEFAULT '',
+    -- 1 when the user is told of changes to the occasions they attend
+    att_not_att_noti integer NOT NULL DEFAULT 1
+);
+
+CREATE TABLE user_token (
+    id bigserial PRIMARY KEY,
+    user_id bigint NOT NULL,
+    user_token text NOT NULL
+);
+
+CREATE TABLE event_type (
+    id bigserial PRIMARY KEY,
+    event_type varchar(100) NOT NULL
+);
+
+CREATE TABLE event_sub_type (
+    id bigserial PRIMARY KEY,
+    event_type_id bigint NOT NULL,
+    event_sub_type varchar(100) NOT NULL
+);
+
+CREATE TABLE events (
+    id bigserial PRIMARY KEY,
+    event_name varchar(200) NOT NULL DEFAULT '',
+    event_type_id bigint NOT NULL DEFAULT 0,
+    event_sub_type_id bigint NOT NULL DEFAULT 0,
+    event_date timestamp NOT NULL DEFAULT '1900-01-01',
+    account_id bigint NOT NULL DEFAULT 0,
+    wedding_image varchar(100) NOT NULL DEFAULT '',
+    current_status varchar(50) NOT NULL DEFAULT ''
+);
+
+-- user_type_id: 1 host, 2 guest, 3 bride, 4 groom. parent_id: the user this one comes with as a
+-- companion.
+CREATE TABLE user_event (
+    id bigserial PRIMARY KEY,
+    user_id bigint NOT NULL,
+    event_id bigint NOT NULL,
+    user_type_id integer NOT NULL DEFAULT 2,
+    role_id integer NOT NULL DEFAULT 0,
+    parent_id bigint NOT NULL DEFAULT 0
+);
+
+CREATE FUNCTION "spGetEventHosts"("@EventId" bigint) RETURNS TABLE ("User_Id" bigint)
+LANGUAGE sql AS $$
+    SELECT user_id FROM user_event WHERE event_id = "@EventId" AND user_type_id = 1 ORDER BY id
+$$;
+
+CREATE FUNCTION "spGetUserCompanionList"("@UserId" bigint, "@EventId" bigint) RETURNS TABLE ("User_Id" bigint)
+LANGUAGE sql AS $$
+    SELECT user_id FROM user_event WHERE event_id = "@EventId" AND parent_id = "@UserId" ORDER BY id
+$$;
+
+CREATE FUNCTION "spGetBrideGroomDataByEventId"("@EventId" bigint)
+RETURNS TABLE ("User_Id" bigint, "FirstName" varchar, "LastName" varchar, "UserType_Id" integer,
+               "PhoneNumber" varchar, "Dialing_Code" varchar, "UserStatus" integer)
+LANGUAGE sql AS $$
+    SELECT u.id, u.first_name, u.last_name, ue.user_type_id, u.phone_number, u.dialing_code, u.user_status
+    FROM user_event ue JOIN users u ON u.id = ue.user_id
+    WHERE ue.event_id = "@EventId" AND ue.user_type_id IN (3, 4) ORDER BY ue.user_type_id, ue.id
+$$;
+
+CREATE FUNCTION "spGetEventTypeAndSubTypeById"("@EventId" bigint)
+RETURNS TABLE ("EventType_Id" bigint, "EventSubTypeId" bigint)
+LANGUAGE sql AS $$
+    SELECT event_type_id, event_sub_type_id FROM events WHERE id = "@EventId"
+$$;
+
+CREATE FUNCTION "spGetEventName"("@EventId" bigint) RETURNS varchar
+LANGUAGE sql AS $$
+    SELECT event_name FROM events WHERE id = "@EventId"
+$$;
+
+CREATE FUNCTION "spUpdateEventDate"("@EventId" bigint, "@EventDate" timestamp) RETURNS void
+LANGUAGE sql AS $$
+    UPDATE events SET event_date = "@EventDate" WHERE id = "@EventId"
+$$;
+
+CREATE FUNCTION "spGetUserEventRole"("@UserId" bigint, "@EventId" bigint) RETURNS integer
+LANGUAGE sql AS $$
+    SELECT role_id FROM user_event WHERE user_id = "@UserId" AND event_id = "@EventId" ORDER BY id LIMIT 1
+$$;
+
+-- @UserIds: one user id, or several separated by commas.
+CREATE FUNCTION "spGetUserToken"("@UserIds" text) RETURNS TABLE ("User_Id" bigint, "User_Token" text)
+LANGUAGE sql AS $$
+    SELECT user_id, user_token FROM user_token
+    WHERE user_id = ANY (string_to_array("@UserIds", ',')::bigint[]) ORDER BY id
+$$;
+
+CREATE FUNCTION "spCheckUserAttNotAttNoti"("@UserId" bigint) RETURNS integer
+LANGUAGE sql AS $$
+    SELECT att_not_att_noti FROM users WHERE id = "@UserId"
+$$;
+
+-- Venues ----------------------------------------------------------------------------------------
+
+CREATE TABLE venue (
+    id bigserial PRIMARY KEY,
+    venue_name varchar(200) NOT NULL,
+    venue_address varchar(500) NOT NULL DEFAULT '',
+    venue_photo varchar(100) NOT NULL DEFAULT '',
+    latitude varchar(50) NOT NULL DEFAULT '',
+    longitude varchar(50) NOT NULL DEFAULT '',
+    created_by bigint NOT NULL DEFAULT 0
+);
+
+CREATE FUNCTION "spGetVenueMaster"() RETURNS TABLE ("Id" bigint, "Venue_Name" varchar, "Venue_Photo" varchar)
+LANGUAGE sql AS $$
+    SELECT id, venue_name, venue_photo FROM venue ORDER BY id
+$$;
+
+CREATE FUNCTION "spGetVenueDetailsById"("@VenueId" bigint)
+RETURNS TABLE ("Id" bigint, "Venue_Name" varchar, "Venue_Address" varchar, "Venue_Photo" varchar)
+LANGUAGE sql AS $$
+    SELECT id, venue_name, venue_address, venue_photo FROM venue WHERE id = "@VenueId"
+$$;
+
+CREATE FUNCTION "spCheckVenueNameAdd"("@VenueName" text, "@VenueAddress" text) RETURNS TABLE ("Id" bigint)
+LANGUAGE sql AS $$
+    SELECT id FROM venue WHERE venue_name = "@VenueName" AND venue_address = "@VenueAddress" ORDER BY id
+$$;
+
+CREATE FUNCTION "spStoreVenueMaster"("@VenueName" text, "@VenueAddress" text, "@VenuePhoto" text,
+    "@Latitude" text, "@Longitude" text, "@CreatedBy" bigint) RETURNS void
+LANGUAGE sql AS $$
+    INSERT INTO venue (venue_name, venue_address, venue_photo, latitude, longitude, created_by)
+    VALUES ("@VenueName", "@VenueAddress", "@VenuePhoto", "@Latitude", "@Longitude", "@CreatedBy")
+$$;
+
+CREATE FUNCTION "spGetVenueId"("@VenueName" text, "@VenueAddress" text, "@VenuePhoto" text,
+    "@Latitude" text, "@Longitude" text, "@CreatedBy" bigint) RETURNS bigint
+LANGUAGE sql AS $$
+    SELECT max(id) FROM venue WHERE venue_name = "@VenueName" AND venue_address = "@VenueAddress"
+        AND venue_photo = "@VenuePhoto" AND latitude = "@Latitude" AND longitude = "@Longitude"
+        AND created_by = "@CreatedBy"
+$$;
+
+CREATE FUNCTION "spUpdateVanueMaster"("@VenueId" bigint, "@VenueName" text, "@VenueAddress" text) RETURNS void
+LANGUAGE sql AS $$
+    UPDATE venue SET venue_name = "@VenueName", venue_address = "@VenueAddress" WHERE id = "@VenueId"
+$$;
+
+-- Occasions -------------------------------------------------------------------------------------
+
+-- An occasion of an event. 1900-01-01 as occ_date marks one with no date yet; occ_time holds the
+-- time on 1900-01-01. priority orders the undated occasions (0 for a dated one).
+CREATE TABLE occasion (
+    id bigserial PRIMARY KEY,
+    event_id bigint NOT NULL,
+    venue_id bigint NOT NULL DEFAULT 0,
+    occ_name varchar(50) NOT NULL,
+    occ_date timestamp NOT NULL,
+    occ_time timestamp NOT NULL,
+    discription text,
+    created_by bigint NOT NULL DEFAULT 0,
+    created_on timestamp,
+    is_main integer NOT NULL DEFAULT 0,
+    priority integer NOT NULL DEFAULT 0,
+    event_image varchar(100) NOT NULL DEFAULT '',
+    image_id bigint NOT NULL DEFAULT 0,
+    updated_by bigint,
+    updated_on timestamp
+);
+
+-- The values an occasion had before each edit.
+CREATE TABLE occasion_log (
+    id bigserial PRIMARY KEY,
+    occ_id bigint NOT NULL,
+    venue_id bigint NOT NULL,
+    occ_name varchar(50) NOT NULL,
+    occ_date timestamp NOT NULL,
+    occ_time timestamp NOT NULL,
+    discription text,
+    created_by bigint NOT NULL,
+    created_on timestamp NOT NULL,
+    event_id bigint NOT NULL
+);
+
+CREATE FUNCTION "spStoreEvent"("@VenueId" bigint, "@EventDate" timestamp, "@EventTime" timestamp,
+    "@EventName" text, "@Discription" text, "@CreatedBy" bigint, "@CreatedOn" timestamp, "@EventId" bigint,
+    "@IsMain" integer, "@Reorder" integer) RETURNS void
+LANGUAGE sql AS $$
+    INSERT INTO occasion (event_id, venue_id, occ_name, occ_date, occ_time, discription, created_by, created_on,
+        is_main, priority)
+    VALUES ("@EventId", "@VenueId", "@EventName", "@EventDate", "@EventTime", "@Discription", "@CreatedBy",
+        "@CreatedOn", "@IsMain", "@Reorder")
+$$;
+
+CREATE FUNCTION "spGetEventIdByData"("@VenueId" bigint, "@EventDate" timestamp, "@EventTime" timestamp,
+    "@EventName" text, "@Discription" text, "@CreatedBy" bigint, "@CreatedOn" timestamp, "@EventId" bigint)
+RETURNS bigint
+LANGUAGE sql AS $$
+    SELECT max(id) FROM occasion WHERE event_id = "@EventId" AND venue_id = "@VenueId"
+        AND occ_date = "@EventDate" AND occ_time = "@EventTime" AND occ_name = "@EventName"
+        AND discription IS NOT DISTINCT FROM "@Discription" AND created_by = "@CreatedBy"
+        AND created_on = "@CreatedOn"
+$$;
+
+CREATE FUNCTION "spUpdateEvent"("@OccId" bigint, "@VenueId" bigint, "@EventDate" timestamp, "@EventTime" timestamp,
+    "@EventName" text, "@Discription" text, "@CreatedBy" bigint, "@CreatedOn" timestamp, "@EventId" bigint)
+RETURNS void
+LANGUAGE sql AS $$
+    UPDATE occasion SET venue_id = "@VenueId", occ_date = "@EventDate", occ_time = "@EventTime",
+        occ_name = "@EventName", discription = "@Discription", updated_by = "@CreatedBy", updated_on = "@CreatedOn"
+    WHERE id = "@OccId" AND event_id = "@EventId"
+$$;
+
+CREATE FUNCTION "spStoreEventLog"("@OccId" bigint, "@VenueId" bigint, "@EventDate" timestamp, "@EventTime" timestamp,
+    "@EventName" text, "@Discription" text, "@CreatedBy" bigint, "@CreatedOn" timestamp, "@EventId" bigint)
+RETURNS void
+LANGUAGE sql AS $$
+    INSERT INTO occasion_log (occ_id, venue_id, occ_name, occ_date, occ_time, discription, created_by, created_on,
+        event_id)
+    VALUES ("@OccId", "@VenueId", "@EventName", "@EventDate", "@EventTime", "@Discription", "@CreatedBy",
+        "@CreatedOn", "@EventId")
+$$;
+
+-- The event's occasions: the dated ones by date and time, then the undated ones by priority.
+CREATE FUNCTION "spGetOccReorderList"("@EventId" bigint)
+RETURNS TABLE ("Id" bigint, "Venue_Id" bigint, "Venue_Name" varchar, "Occ_Name" varchar, "Occ_Date" timestamp,
+               "Occ_Time" timestamp, "Discription" text, "Event_Image" varchar)
+LANGUAGE sql AS $$
+    SELECT o.id, o.venue_id, coalesce(v.venue_name, ''), o.occ_name, o.occ_date, o.occ_time, o.discription,
+        o.event_image
+    FROM occasion o LEFT JOIN venue v ON v.id = o.venue_id
+    WHERE o.event_id = "@EventId"
+    ORDER BY o.occ_date = '1900-01-01', o.occ_date, o.occ_time, o.priority, o.id
+$$;
+
+-- The highest priority among the event's undated occasions; 0 when it has none.
+CREATE FUNCTION "spGetWOOccLastPriority"("@EventId" bigint) RETURNS integer
+LANGUAGE sql AS $$
+    SELECT coalesce(max(priority), 0) FROM occasion WHERE event_id = "@EventId" AND occ_date = '1900-01-01'
+$$;
+
+CREATE FUNCTION "spUpdateOccPriority"("@EventId" bigint, "@OccId" bigint, "@PriorityFlag" integer) RETURNS void
+LANGUAGE sql AS $$
+    UPDATE occasion SET priority = "@PriorityFlag" WHERE id = "@OccId" AND event_id = "@EventId"
+$$;
+
+-- Default occasion images of an event type (image_type 1) or sub-type (image_type 2).
+CREATE TABLE default_image (
+    id bigserial PRIMARY KEY,
+    image_type integer NOT NULL,
+    type_id bigint NOT NULL,
+    image_name varchar(100) NOT NULL
+);
+
+-- The default image id of the event's latest occasion that has one; 0 when none has.
+CREATE FUNCTION "spGetOccImageTop1Entry"("@EventId" bigint) RETURNS bigint
+LANGUAGE sql AS $$
+    SELECT coalesce((SELECT image_id FROM occasion WHERE event_id = "@EventId" AND image_id <> 0
+                     ORDER BY id DESC LIMIT 1), 0)
+$$;
+
+-- The default image with id @Id of the type or sub-type; with @Id 0, the first one.
+CREATE FUNCTION "spGetDefaultOccImageDetails"("@Id" bigint, "@EventSubEventType" integer, "@Type" integer)
+RETURNS TABLE ("Id" bigint, "Image_Name" varchar)
+LANGUAGE sql AS $$
+    SELECT id, image_name FROM default_image
+    WHERE image_type = "@Type" AND type_id = "@EventSubEventType" AND ("@Id" = 0 OR id = "@Id")
+    ORDER BY id LIMIT 1
+$$;
+
+CREATE FUNCTION "spStoreEventImage"("@OccId" bigint, "@ImageName" text, "@ImageId" bigint) RETURNS void
+LANGUAGE sql AS $$
+    UPDATE occasion SET event_image = "@ImageName", image_id = "@ImageId" WHERE id = "@OccId"
+$$;
+
+-- Tables and chairs -----------------------------------------------------------------------------
+
+-- The table set-up of an occasion: its table type, how many tables and chairs per table.
+CREATE TABLE occ_table (
+    id bigserial PRIMARY KEY,
+    occ_id bigint NOT NULL,
+    event_id bigint NOT NULL,
+    table_type_id integer NOT NULL,
+    no_of_tables integer NOT NULL,
+    chairs_per_table integer NOT NULL,
+    created_by bigint NOT NULL,
+    created_on timestamp NOT NULL,
+    updated_by bigint,
+    updated_on timestamp
+);
+
+CREATE TABLE occ_table_log (
+    id bigserial PRIMARY KEY,
+    occ_id bigint NOT NULL,
+    event_id bigint NOT NULL,
+    table_type_id integer NOT NULL,
+    no_of_tables integer NOT NULL,
+    chairs_per_table integer NOT NULL,
+    created_by bigint NOT NULL,
+    created_on timestamp NOT NULL
+);
+
+-- One table of an occasion's set-up; its name runs on across the event ("Table 1", "Table 2"...).
+CREATE TABLE table_master (
+    id bigserial PRIMARY KEY,
+    occ_table_id bigint NOT NULL,
+    table_name varchar(50) NOT NULL,
+    event_id bigint NOT NULL,
+    chairs_per_table integer NOT NULL,
+    table_type_id integer NOT NULL,
+    created_by bigint NOT NULL,
+    created_on timestamp NOT NULL,
+    updated_by bigint,
+    updated_on timestamp,
+    is_valid integer NOT NULL DEFAULT 1
+);
+
+-- A chair of a table, numbered from 1; guest_id 0 while it is empty.
+CREATE TABLE table_chair (
+    id bigserial PRIMARY KEY,
+    table_id bigint NOT NULL,
+    guest_id bigint NOT NULL DEFAULT 0,
+    chair_no integer NOT NULL,
+    is_valid integer NOT NULL DEFAULT 1
+);
+
+CREATE FUNCTION "spStoreOccTable"("@OccId" bigint, "@TableType" integer, "@NoOfTable" integer,
+    "@chairTable" integer, "@CreatedBy" bigint, "@CreatedOn" timestamp, "@EventId" bigint) RETURNS void
+LANGUAGE sql AS $$
+    INSERT INTO occ_table (occ_id, event_id, table_type_id, no_of_tables, chairs_per_table, created_by, created_on)
+    VALUES ("@OccId", "@EventId", "@TableType", "@NoOfTable", "@chairTable", "@CreatedBy", "@CreatedOn")
+$$;
+
+CREATE FUNCTION "spGetEventTableId"("@OccId" bigint, "@TableType" integer, "@NoOfTable" integer,
+    "@chairTable" integer, "@CreatedBy" bigint, "@CreatedOn" timestamp, "@EventId" bigint) RETURNS bigint
+LANGUAGE sql AS $$
+    SELECT max(id) FROM occ_table WHERE occ_id = "@OccId" AND event_id = "@EventId" AND table_type_id = "@TableType"
+        AND no_of_tables = "@NoOfTable" AND chairs_per_table = "@chairTable" AND created_by = "@CreatedBy"
+        AND created_on = "@CreatedOn"
+$$;
+
+CREATE FUNCTION "spUpdateEventTable"("@OccId" bigint, "@TableType" integer, "@NoOfTable" integer,
+    "@chairTable" integer, "@CreatedBy" bigint, "@CreatedOn" timestamp, "@EventId" bigint) RETURNS void
+LANGUAGE sql AS $$
+    UPDATE occ_table SET table_type_id = "@TableType", no_of_tables = "@NoOfTable", chairs_per_table = "@chairTable",
+        updated_by = "@CreatedBy", updated_on = "@CreatedOn"
+    WHERE occ_id = "@OccId" AND event_id = "@EventId"
+$$;
+
+CREATE FUNCTION "spStoreEventTableLog"("@OccId" bigint, "@TableType" integer, "@NoOfTable" integer,
+    "@chairTable" integer, "@CreatedBy" bigint, "@CreatedOn" timestamp, "@EventId" bigint) RETURNS void
+LANGUAGE sql AS $$
+    INSERT INTO occ_table_log (occ_id, event_id, table_type_id, no_of_tables, chairs_per_table, created_by, created_on)
+    VALUES ("@OccId", "@EventId", "@TableType", "@NoOfTable", "@chairTable", "@CreatedBy", "@CreatedOn")
+$$;
+
+CREATE FUNCTION "spCheckEventTable"("@OccId" bigint, "@EventId" bigint)
+RETURNS TABLE ("Id" bigint, "Table_Type_Id" integer, "NoOfTables" integer, "Chairs_per_Table" integer)
+LANGUAGE sql AS $$
+    SELECT id, table_type_id, no_of_tables, chairs_per_table FROM occ_table
+    WHERE occ_id = "@OccId" AND event_id = "@EventId" ORDER BY id
+$$;
+
+CREATE FUNCTION "spStoreTableMaster"("@TableId" bigint, "@TableName" text, "@EventId" bigint, "@NoOfChair" integer,
+    "@CreatedBy" bigint, "@CreatedOn" timestamp, "@TableTypeId" integer) RETURNS void
+LANGUAGE sql AS $$
+    INSERT INTO table_master (occ_table_id, table_name, event_id, chairs_per_table, table_type_id, created_by, created_on)
+    VALUES ("@TableId", "@TableName", "@EventId", "@NoOfChair", "@TableTypeId", "@CreatedBy", "@CreatedOn")
+$$;
+
+CREATE FUNCTION "spGetTableMasterId"("@TableId" bigint, "@TableName" text, "@EventId" bigint, "@NoOfChair" integer,
+    "@CreatedBy" bigint, "@CreatedOn" timestamp, "@TableTypeId" integer) RETURNS bigint
+LANGUAGE sql AS $$
+    SELECT max(id) FROM table_master WHERE occ_table_id = "@TableId" AND table_name = "@TableName"
+        AND event_id = "@EventId" AND chairs_per_table = "@NoOfChair" AND table_type_id = "@TableTypeId"
+        AND created_by = "@CreatedBy" AND created_on = "@CreatedOn"
+$$;
+
+-- The name of the event's latest table, which the next table's number follows; NULL when the
+-- event has none yet.
+CREATE FUNCTION "spGetLastTableNameByOccId"("@OccId" bigint, "@EventId" bigint) RETURNS varchar
+LANGUAGE sql AS $$
+    SELECT table_name FROM table_master WHERE event_id = "@EventId" AND is_valid = 1 ORDER BY id DESC LIMIT 1
+$$;
+
+CREATE FUNCTION "spStoreTableChairs"("@TableId" bigint, "@GuestId" bigint, "@ChairNo" integer) RETURNS void
+LANGUAGE sql AS $$
+    INSERT INTO table_chair (table_id, guest_id, chair_no) VALUES ("@TableId", "@GuestId", "@ChairNo")
+$$;
+
+CREATE FUNCTION "spGetChairList"("@TableId" bigint) RETURNS TABLE ("Id" bigint)
+LANGUAGE sql AS $$
+    SELECT id FROM table_chair WHERE table_id = "@TableId" AND is_valid = 1 ORDER BY chair_no, id
+$$;
+
+-- Guests of an occasion -------------------------------------------------------------------------
+
+-- guest_status: 1 attends, 2 does not attend, 0 has not answered yet.
+CREATE TABLE occ_guest (
+    id bigserial PRIMARY KEY,
+    occ_id bigint NOT NULL,
+    user_id bigint NOT NULL,
+    guest_status integer NOT NULL DEFAULT 0,
+    comp_count integer NOT NULL DEFAULT 0,
+    parent_id bigint NOT NULL DEFAULT 0,
+    menu_id integer NOT NULL DEFAULT 0,
+    drink_id integer NOT NULL DEFAULT 0,
+    created_by bigint NOT NULL DEFAULT 0,
+    created_on timestamp
+);
+
+-- A user already among the occasion's guests is left as they are.
+CREATE FUNCTION "spStoreOccGuestMaster"("@OccId" bigint, "@UserId" bigint, "@GuestStatus" integer,
+    "@CompCount" integer, "@ParentId" bigint, "@CreatedBy" bigint, "@CreatedOn" timestamp) RETURNS void
+LANGUAGE sql AS $$
+    INSERT INTO occ_guest (occ_id, user_id, guest_status, comp_count, parent_id, created_by, created_on)
+    SELECT "@OccId", "@UserId", "@GuestStatus", "@CompCount", "@ParentId", "@CreatedBy", "@CreatedOn"
+    WHERE NOT EXISTS (SELECT 1 FROM occ_guest WHERE occ_id = "@OccId" AND user_id = "@UserId")
+$$;
+
+CREATE FUNCTION "spOccassionwiseUser"("@OccId" bigint, "@EventId" bigint)
+RETURNS TABLE ("Occ_Id" bigint, "User_Id" bigint, "FirstName" varchar, "LastName" varchar, "CompCount" integer,
+               "UserImage" varchar, "Guest_Type" integer)
+LANGUAGE sql AS $$
+    SELECT g.occ_id, g.user_id, u.first_name, u.last_name, g.comp_count, u.user_image, u.guest_type
+    FROM occ_guest g JOIN users u ON u.id = g.user_id JOIN occasion o ON o.id = g.occ_id
+    WHERE g.occ_id = "@OccId" AND o.event_id = "@EventId" ORDER BY g.id
+$$;
+
+CREATE FUNCTION "spGetEventAllAttendGuest"("@OccId" bigint, "@EventId" bigint)
+RETURNS TABLE ("User_Id" bigint, "FirstName" varchar, "LastName" varchar, "Adult_Status" integer)
+LANGUAGE sql AS $$
+    SELECT g.user_id, u.first_name, u.last_name, u.adult_status
+    FROM occ_guest g JOIN users u ON u.id = g.user_id JOIN occasion o ON o.id = g.occ_id
+    WHERE g.occ_id = "@OccId" AND o.event_id = "@EventId" AND g.guest_status = 1 ORDER BY g.id
+$$;
+
+-- One occasion with its venue, its table set-up and how many guests attend, do not attend or have
+-- not answered.
+CREATE FUNCTION "spGetEventDetailsById"("@OccId" bigint, "@EventId" bigint)
+RETURNS TABLE ("Id" bigint, "Venue_Id" bigint, "Venue_Name" varchar, "Occ_Name" varchar, "Occ_Date" timestamp,
+               "Occ_Time" timestamp, "Discription" text, "TableType_Id" integer, "Table_Type" varchar,
+               "No_Of_Table" integer, "Chair_Table" integer, "Attend_Count" bigint, "NotAttend_Count" bigint,
+               "Waiting_Count" bigint, "Event_Image" varchar, "Venue_Address" varchar)
+LANGUAGE sql AS $$
+    SELECT o.id, o.venue_id, coalesce(v.venue_name, ''), o.occ_name, o.occ_date, o.occ_time, o.discription,
+        coalesce(t.table_type_id, 0), coalesce(tt.table_type, ''), coalesce(t.no_of_tables, 0),
+        coalesce(t.chairs_per_table, 0),
+        (SELECT count(*) FROM occ_guest g WHERE g.occ_id = o.id AND g.guest_status = 1),
+        (SELECT count(*) FROM occ_guest g WHERE g.occ_id = o.id AND g.guest_status = 2),
+        (SELECT count(*) FROM occ_guest g WHERE g.occ_id = o.id AND g.guest_status = 0),
+        o.event_image, coalesce(v.venue_address, '')
+    FROM occasion o
+    LEFT JOIN venue v ON v.id = o.venue_id
+    LEFT JOIN LATERAL (SELECT * FROM occ_table WHERE occ_id = o.id ORDER BY id DESC LIMIT 1) t ON true
+    LEFT JOIN table_type_master tt ON tt.id = t.table_type_id
+    WHERE o.id = "@OccId" AND o.event_id = "@EventId"
+$$;
+
+-- Planner tasks ---------------------------------------------------------------------------------
+
+-- The default tasks a planner starts with, each due days_before the event.
+CREATE TABLE task_default (
+    id bigserial PRIMARY KEY,
+    task_list varchar(200) NOT NULL,
+    days_before integer NOT NULL,
+    category_id integer NOT NULL DEFAULT 0
+);
+
+-- An event's task; task_def_id names the default task it stands for (0 for one of the user's own).
+CREATE TABLE task_mgnt (
+    id bigserial PRIMARY KEY,
+    task_name varchar(200) NOT NULL,
+    task_priority integer NOT NULL DEFAULT 0,
+    task_date timestamp NOT NULL,
+    task_cat_id integer NOT NULL DEFAULT 0,
+    note varchar(100) NOT NULL DEFAULT '',
+    assign_to_id integer NOT NULL DEFAULT 0,
+    is_done integer NOT NULL DEFAULT 0,
+    user_id bigint NOT NULL DEFAULT 0,
+    created_on timestamp,
+    event_id bigint NOT NULL,
+    remind_me timestamp,
+    default_entry integer NOT NULL DEFAULT 0,
+    task_def_id integer NOT NULL DEFAULT 0,
+    task_time timestamp,
+    remind_date timestamp
+);
+
+CREATE FUNCTION "spStoreTaskMgnt"("@TaskName" text, "@TaskPriority" integer, "@TaskDate" timestamp,
+    "@TaskCatId" integer, "@Note" text, "@AssignToId" integer, "@IsDone" integer, "@UserId" bigint,
+    "@CreatedOn" timestamp, "@EventId" bigint, "@RemindMe" timestamp, "@DefaultEntry" integer,
+    "@TaskDefId" integer, "@TaskTime" timestamp, "@RemindDate" timestamp) RETURNS void
+LANGUAGE sql AS $$
+    INSERT INTO task_mgnt (task_name, task_priority, task_date, task_cat_id, note, assign_to_id, is_done, user_id,
+        created_on, event_id, remind_me, default_entry, task_def_id, task_time, remind_date)
+    VALUES ("@TaskName", "@TaskPriority", "@TaskDate", "@TaskCatId", "@Note", "@AssignToId", "@IsDone", "@UserId",
+        "@CreatedOn", "@EventId", "@RemindMe", "@DefaultEntry", "@TaskDefId", "@TaskTime", "@RemindDate")
+$$;
+
+-- The event's default tasks not done yet.
+CREATE FUNCTION "spGetPenddingDefaultTask"("@EventId" bigint)
+RETURNS TABLE ("Id" bigint, "Assign_To_Id" integer, "TaskDefId" integer, "TaskList" varchar, "DaysBefore" integer,
+               "Category_Id" integer)
+LANGUAGE sql AS $$
+    SELECT t.id, t.assign_to_id, t.task_def_id, t.task_name, d.days_before, t.task_cat_id
+    FROM task_mgnt t JOIN task_default d ON d.id = t.task_def_id
+    WHERE t.event_id = "@EventId" AND t.is_done = 0 ORDER BY t.id
+$$;
+
+CREATE FUNCTION "spDeleteTaskMgnt"("@TaskId" bigint, "@EventId" bigint) RETURNS void
+LANGUAGE sql AS $$
+    DELETE FROM task_mgnt WHERE id = "@TaskId" AND event_id = "@EventId"
+$$;
