@@ -537,3 +537,91 @@ CREATE FUNCTION "spDeleteTaskMgnt"("@TaskId" bigint, "@EventId" bigint) RETURNS 
 LANGUAGE sql AS $$
     DELETE FROM task_mgnt WHERE id = "@TaskId" AND event_id = "@EventId"
 $$;
+
+-- Deleting an event, the couple, default images, sign-up lists, web lookups ---------------------
+
+-- Removes the event with its occasions, their guests, tables and chairs, and its tasks. The
+-- users' links to it stay, so that its guests can still be told.
+CREATE FUNCTION "sp_DeleteEvent"("@EventId" bigint) RETURNS void
+LANGUAGE sql AS $$
+    DELETE FROM table_chair WHERE table_id IN (SELECT id FROM table_master WHERE event_id = "@EventId");
+    DELETE FROM table_master WHERE event_id = "@EventId";
+    DELETE FROM occ_table WHERE event_id = "@EventId";
+    DELETE FROM occ_guest WHERE occ_id IN (SELECT id FROM occasion WHERE event_id = "@EventId");
+    DELETE FROM occasion WHERE event_id = "@EventId";
+    DELETE FROM task_mgnt WHERE event_id = "@EventId";
+    DELETE FROM events WHERE id = "@EventId";
+$$;
+
+CREATE FUNCTION "spGetGstListByEventId"("@EventId" bigint) RETURNS TABLE ("Guest_Id" bigint)
+LANGUAGE sql AS $$
+    SELECT user_id FROM user_event WHERE event_id = "@EventId" ORDER BY id
+$$;
+
+CREATE FUNCTION "spGetGuestIdAndType"("@UserId" bigint) RETURNS TABLE ("Guest_Id" bigint, "Guest_Type" integer)
+LANGUAGE sql AS $$
+    SELECT id, guest_type FROM users WHERE id = "@UserId"
+$$;
+
+CREATE FUNCTION "sp_UpdateFirstNameUserDetails"("@UserId" bigint, "@FirstName" text, "@LastName" text) RETURNS void
+LANGUAGE sql AS $$
+    UPDATE users SET first_name = "@FirstName", last_name = "@LastName" WHERE id = "@UserId"
+$$;
+
+CREATE FUNCTION "sp_UpdateFPDInOccGuestNonUser"("@UserId" bigint, "@FirstName" text, "@PhoneNo" text,
+    "@DialCode" text, "@LastName" text) RETURNS void
+LANGUAGE sql AS $$
+    UPDATE users SET first_name = "@FirstName", phone_number = "@PhoneNo", dialing_code = "@DialCode",
+        last_name = "@LastName"
+    WHERE id = "@UserId" AND guest_type NOT IN (1, 2)
+$$;
+
+-- @UserEventId: the bride's or groom's id as spGetBrideGroomDataByEventId gives it.
+CREATE FUNCTION "sp_UpdateUserType"("@UserEventId" bigint, "@UserType" integer) RETURNS void
+LANGUAGE sql AS $$
+    UPDATE user_event SET user_type_id = "@UserType" WHERE user_id = "@UserEventId" AND user_type_id IN (3, 4)
+$$;
+
+CREATE FUNCTION "sp_UpdateEventName"("@EventId" bigint, "@EventName" text) RETURNS void
+LANGUAGE sql AS $$
+    UPDATE events SET event_name = "@EventName" WHERE id = "@EventId"
+$$;
+
+CREATE FUNCTION "spGetAllDefImages"() RETURNS TABLE ("Id" bigint, "Image_Name" varchar)
+LANGUAGE sql AS $$
+    SELECT id, image_name FROM default_image ORDER BY id
+$$;
+
+-- The default images of an event type (@Type 1) or sub-type (@Type 2).
+CREATE FUNCTION "spGetDefImage"("@EventSubEventType" integer, "@Type" integer)
+RETURNS TABLE ("Id" bigint, "Image_Name" varchar)
+LANGUAGE sql AS $$
+    SELECT id, image_name FROM default_image WHERE image_type = "@Type" AND type_id = "@EventSubEventType" ORDER BY id
+$$;
+
+CREATE FUNCTION "spGetAllEvents"() RETURNS TABLE ("Id" bigint, "Event_Name" varchar)
+LANGUAGE sql AS $$
+    SELECT id, event_name FROM events ORDER BY id
+$$;
+
+CREATE TABLE relation_master (
+    id bigserial PRIMARY KEY,
+    relation_name varchar(100) NOT NULL
+);
+
+CREATE FUNCTION "spGetRelationMaster"() RETURNS TABLE ("Id" bigint, "Relation_Name" varchar)
+LANGUAGE sql AS $$
+    SELECT id, relation_name FROM relation_master ORDER BY id
+$$;
+
+CREATE FUNCTION "spGetEventTypename"("@EventId" bigint) RETURNS TABLE ("Id" bigint, "Event_Type" varchar)
+LANGUAGE sql AS $$
+    SELECT t.id, t.event_type FROM events e JOIN event_type t ON t.id = e.event_type_id WHERE e.id = "@EventId"
+$$;
+
+-- The date and time of the event's first dated occasion.
+CREATE FUNCTION "spGetEventDate"("@EventId" bigint) RETURNS TABLE ("Occ_Date" timestamp, "Occ_Time" timestamp)
+LANGUAGE sql AS $$
+    SELECT occ_date, occ_time FROM occasion WHERE event_id = "@EventId" AND occ_date <> '1900-01-01'
+    ORDER BY occ_date, occ_time, id LIMIT 1
+$$;

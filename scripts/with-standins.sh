@@ -2,7 +2,8 @@
 # Runs a command against the stand-ins: installs PostgreSQL 15 when absent, starts a server of its
 # own on 127.0.0.1 (as the postgres user, since PostgreSQL refuses to run as root), loads
 # db/schema.sql, starts the SQL Server and push stand-ins, sets EVENT_DB, EVENT_URL,
-# EVENT_PUSH_URL and EVENT_LOG_DIR (and EVENT_PG, EVENT_PUSH_LOG for the tests), runs the command
+# EVENT_PUSH_URL and EVENT_LOG_DIR (and EVENT_PG, EVENT_PUSH_LOG and psql's PG* for the tests
+# and the example), runs the command
 # and stops everything again.
 # Usage: scripts/with-standins.sh <command> [args...]
 set -euo pipefail
@@ -32,6 +33,7 @@ psql -q -h 127.0.0.1 -p "$pg_port" -U postgres -c "CREATE DATABASE event" >/dev/
 psql -q -h 127.0.0.1 -p "$pg_port" -U postgres -d event -v ON_ERROR_STOP=1 -f "$root/db/schema.sql" >/dev/null
 
 export EVENT_PG="Host=127.0.0.1;Port=$pg_port;Username=postgres;Database=event"
+export PGHOST=127.0.0.1 PGPORT=$pg_port PGUSER=postgres PGDATABASE=event
 export EVENT_DB="Data Source=tcp:127.0.0.1,$tds_port;User ID=event;Password=event;Encrypt=false"
 export EVENT_URL="http://127.0.0.1/images/"
 export EVENT_PUSH_URL="http://127.0.0.1:$push_port/send"

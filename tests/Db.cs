@@ -92,3 +92,23 @@ namespace Event.Tests
         }
     }
 }
+
+namespace Event.Tests
+{
+    static class Procedure
+    {
+        /// <summary>Runs the action while the stored procedure is missing from the database.</summary>
+        public static void Missing(string name, Action action)
+        {
+            Db.Scalar("ALTER FUNCTION \"" + name + "\" RENAME TO missing");
+            try
+            {
+                action();
+            }
+            finally
+            {
+                Db.Scalar("ALTER FUNCTION missing RENAME TO \"" + name + "\"");
+            }
+        }
+    }
+}
