@@ -625,3 +625,229 @@ LANGUAGE sql AS $$
     SELECT occ_date, occ_time FROM occasion WHERE event_id = "@EventId" AND occ_date <> '1900-01-01'
     ORDER BY occ_date, occ_time, id LIMIT 1
 $$;
+
+-- Save-the-date designs -------------------------------------------------------------------------
+
+-- A master template: its picture and background.
+CREATE TABLE std_master (
+    id bigserial PRIMARY KEY,
+    image_name varchar(100) NOT NULL DEFAULT '',
+    background_image varchar(100) NOT NULL DEFAULT ''
+);
+
+-- A text layer of a master template. image_flag says what it shows: 2 the bride's first name, 4
+-- the groom's, 3 data_text, 1 and 5 to 7 sample values.
+CREATE TABLE std_master_detail (
+    id bigserial PRIMARY KEY,
+    std_master_id bigint NOT NULL,
+    data_text varchar(50) NOT NULL DEFAULT '',
+    image_size varchar(50) NOT NULL DEFAULT '',
+    image_font varchar(50) NOT NULL DEFAULT '',
+    image_color varchar(50) NOT NULL DEFAULT '',
+    image_horizon_x varchar(50) NOT NULL DEFAULT '',
+    image_vertical_y varchar(50) NOT NULL DEFAULT '',
+    image_flag integer NOT NULL DEFAULT 3
+);
+
+-- An image-fill frame of a master template, and the attributes of its shape.
+CREATE TABLE std_img_fill (
+    id bigserial PRIMARY KEY,
+    std_id bigint NOT NULL,
+    shape_id integer NOT NULL,
+    x_coords varchar(50) NOT NULL DEFAULT '',
+    y_coords varchar(50) NOT NULL DEFAULT '',
+    image_frame varchar(100) NOT NULL DEFAULT ''
+);
+
+CREATE TABLE std_img_fill_shape (
+    id bigserial PRIMARY KEY,
+    std_img_fill_id bigint NOT NULL,
+    attribute_id integer NOT NULL,
+    attribute_value varchar(100) NOT NULL DEFAULT ''
+);
+
+-- An event's saved design, based on the master template b_std_id.
+CREATE TABLE save_the_date (
+    id bigserial PRIMARY KEY,
+    event_id bigint NOT NULL,
+    image_name varchar(50) NOT NULL DEFAULT '',
+    b_std_id integer NOT NULL DEFAULT 0,
+    created_by bigint NOT NULL DEFAULT 0,
+    created_on timestamp,
+    favorite_flag integer NOT NULL DEFAULT 0,
+    selected_flag integer NOT NULL DEFAULT 0,
+    is_valid integer NOT NULL DEFAULT 1,
+    updated_by bigint,
+    updated_on timestamp
+);
+
+CREATE TABLE save_the_date_detail (
+    id bigserial PRIMARY KEY,
+    std_id bigint NOT NULL,
+    data_text varchar(50) NOT NULL DEFAULT '',
+    image_size varchar(50) NOT NULL DEFAULT '',
+    image_font varchar(50) NOT NULL DEFAULT '',
+    image_color varchar(50) NOT NULL DEFAULT '',
+    image_horizon_x varchar(50) NOT NULL DEFAULT '',
+    image_vertical_y varchar(50) NOT NULL DEFAULT '',
+    image_flag integer NOT NULL DEFAULT 3,
+    is_valid integer NOT NULL DEFAULT 1
+);
+
+-- The image filter of a saved design.
+CREATE TABLE std_img_fill_master (
+    id bigserial PRIMARY KEY,
+    std_id bigint NOT NULL,
+    image_name varchar(100) NOT NULL DEFAULT '',
+    filter_id integer NOT NULL DEFAULT 0,
+    zoom_count varchar(50) NOT NULL DEFAULT '',
+    row0 text NOT NULL DEFAULT '',
+    row1 text NOT NULL DEFAULT '',
+    row2 text NOT NULL DEFAULT '',
+    row3 text NOT NULL DEFAULT '',
+    created_by bigint NOT NULL DEFAULT 0,
+    created_on timestamp
+);
+
+CREATE FUNCTION "spGetSaveTheDateMaster"() RETURNS TABLE ("Id" bigint, "Image_Name" varchar)
+LANGUAGE sql AS $$
+    SELECT id, image_name FROM std_master ORDER BY id
+$$;
+
+CREATE FUNCTION "spGetSaveTheDateDateils"("@STDId" bigint)
+RETURNS TABLE ("Data_Text" varchar, "ImageSize" varchar, "ImageFont" varchar, "ImageColor" varchar,
+               "ImagehorizonX" varchar, "ImageverticalY" varchar, "ImageFlag" integer, "BackGround_Image" varchar)
+LANGUAGE sql AS $$
+    SELECT d.data_text, d.image_size, d.image_font, d.image_color, d.image_horizon_x, d.image_vertical_y,
+        d.image_flag, m.background_image
+    FROM std_master_detail d JOIN std_master m ON m.id = d.std_master_id
+    WHERE d.std_master_id = "@STDId" ORDER BY d.id
+$$;
+
+CREATE FUNCTION "sp_GetSTDImgFillDetBySTDId"("@STDId" bigint)
+RETURNS TABLE ("Id" bigint, "Shape_Id" integer, "X_Coords" varchar, "Y_Coords" varchar, "ImageFrame" varchar)
+LANGUAGE sql AS $$
+    SELECT id, shape_id, x_coords, y_coords, image_frame FROM std_img_fill WHERE std_id = "@STDId" ORDER BY id
+$$;
+
+CREATE FUNCTION "sp_GetSTDImgFillShape"("@STDIFDId" bigint)
+RETURNS TABLE ("Id" bigint, "Attribute_Id" integer, "Attribute_Value" varchar)
+LANGUAGE sql AS $$
+    SELECT id, attribute_id, attribute_value FROM std_img_fill_shape WHERE std_img_fill_id = "@STDIFDId" ORDER BY id
+$$;
+
+-- Stores a new design when @STDId is 0, else renames the design @STDId; returns its id.
+CREATE FUNCTION "spStoreSaveTheDate"("@ImageName" text, "@Eventd" bigint, "@CreatedBy" bigint,
+    "@CreatedOn" timestamp, "@BSTDId" integer, "@STDId" bigint) RETURNS bigint
+LANGUAGE plpgsql AS $$
+BEGIN
+    IF "@STDId" <> 0 THEN
+        UPDATE save_the_date SET image_name = "@ImageName", updated_by = "@CreatedBy", updated_on = "@CreatedOn"
+        WHERE id = "@STDId" AND event_id = "@Eventd";
+        RETURN "@STDId";
+    END IF;
+    INSERT INTO save_the_date (event_id, image_name, b_std_id, created_by, created_on)
+    VALUES ("@Eventd", "@ImageName", "@BSTDId", "@CreatedBy", "@CreatedOn") RETURNING id INTO "@STDId";
+    RETURN "@STDId";
+END
+$$;
+
+CREATE FUNCTION "spGetSaveTheDateId"("@ImageName" text, "@Eventd" bigint, "@CreatedBy" bigint, "@BSTDId" integer)
+RETURNS TABLE ("Id" bigint, "ImageName" varchar, "Favorite_Flag" integer, "Selected_Flag" integer)
+LANGUAGE sql AS $$
+    SELECT id, image_name, favorite_flag, selected_flag FROM save_the_date
+    WHERE image_name = "@ImageName" AND event_id = "@Eventd" AND created_by = "@CreatedBy" AND b_std_id = "@BSTDId"
+        AND is_valid = 1
+    ORDER BY id
+$$;
+
+CREATE FUNCTION "spStoreSaveTheDateDetails"("@STDId" bigint, "@SSData" text, "@ImageSize" text, "@ImageFont" text,
+    "@ImageColor" text, "@ImagehorizonX" text, "@ImageverticalY" text, "@ImageFlag" text) RETURNS void
+LANGUAGE sql AS $$
+    INSERT INTO save_the_date_detail (std_id, data_text, image_size, image_font, image_color, image_horizon_x,
+        image_vertical_y, image_flag)
+    VALUES ("@STDId", "@SSData", "@ImageSize", "@ImageFont", "@ImageColor", "@ImagehorizonX", "@ImageverticalY",
+        "@ImageFlag"::integer)
+$$;
+
+-- Stores a new filter when @STDIFM_Id is 0, else rewrites that one; returns its id.
+CREATE FUNCTION "sp_AddSTDImgFillMast"("@STDIFM_Id" bigint, "@STD_Id" bigint, "@Image_Name" text, "@Filter_Id" integer,
+    "@Zoom_Count" text, "@Row0" text, "@Row1" text, "@Row2" text, "@Row3" text, "@UserId" bigint,
+    "@CurrDate" timestamp) RETURNS bigint
+LANGUAGE plpgsql AS $$
+BEGIN
+    IF "@STDIFM_Id" <> 0 THEN
+        UPDATE std_img_fill_master SET std_id = "@STD_Id", image_name = "@Image_Name", filter_id = "@Filter_Id",
+            zoom_count = "@Zoom_Count", row0 = "@Row0", row1 = "@Row1", row2 = "@Row2", row3 = "@Row3"
+        WHERE id = "@STDIFM_Id";
+        RETURN "@STDIFM_Id";
+    END IF;
+    INSERT INTO std_img_fill_master (std_id, image_name, filter_id, zoom_count, row0, row1, row2, row3,
+        created_by, created_on)
+    VALUES ("@STD_Id", "@Image_Name", "@Filter_Id", "@Zoom_Count", "@Row0", "@Row1", "@Row2", "@Row3",
+        "@UserId", "@CurrDate") RETURNING id INTO "@STDIFM_Id";
+    RETURN "@STDIFM_Id";
+END
+$$;
+
+CREATE FUNCTION "sp_GetSTDImgFilMaster"("@STDId" bigint)
+RETURNS TABLE ("Id" bigint, "Image_Name" varchar, "Filter_id" integer, "Zoom_count" varchar, "Row0" text,
+               "Row1" text, "Row2" text, "Row3" text)
+LANGUAGE sql AS $$
+    SELECT id, image_name, filter_id, zoom_count, row0, row1, row2, row3 FROM std_img_fill_master
+    WHERE std_id = "@STDId" ORDER BY id
+$$;
+
+CREATE FUNCTION "sp_UpdateSaveTheDateImgName"("@STDId" bigint, "@ImageName" text, "@EventId" bigint, "@UseId" bigint,
+    "@CurrDate" timestamp) RETURNS void
+LANGUAGE sql AS $$
+    UPDATE save_the_date SET image_name = "@ImageName", updated_by = "@UseId", updated_on = "@CurrDate"
+    WHERE id = "@STDId" AND event_id = "@EventId"
+$$;
+
+CREATE FUNCTION "spGetSaveTheDate"("@EventId" bigint)
+RETURNS TABLE ("Id" bigint, "ImageName" varchar, "Favorite_Flag" integer, "Selected_Flag" integer)
+LANGUAGE sql AS $$
+    SELECT id, image_name, favorite_flag, selected_flag FROM save_the_date
+    WHERE event_id = "@EventId" AND is_valid = 1 ORDER BY id
+$$;
+
+CREATE FUNCTION "spGetSTDBackgroundImage"("@STDId" bigint, "@EventId" bigint)
+RETURNS TABLE ("BSTDId" integer, "BackGround_Image" varchar)
+LANGUAGE sql AS $$
+    SELECT s.b_std_id, coalesce(m.background_image, '')
+    FROM save_the_date s LEFT JOIN std_master m ON m.id = s.b_std_id
+    WHERE s.id = "@STDId" AND s.event_id = "@EventId"
+$$;
+
+CREATE FUNCTION "spGetEventSTDDetails"("@STDId" bigint)
+RETURNS TABLE ("Id" bigint, "Data_Text" varchar, "ImageSize" varchar, "ImageFont" varchar, "ImageColor" varchar,
+               "ImagehorizonX" varchar, "ImageverticalY" varchar, "ImageFlag" integer)
+LANGUAGE sql AS $$
+    SELECT id, data_text, image_size, image_font, image_color, image_horizon_x, image_vertical_y, image_flag
+    FROM save_the_date_detail WHERE std_id = "@STDId" AND is_valid = 1 ORDER BY id
+$$;
+
+CREATE FUNCTION "spStoreSTDFavorite"("@STDId" bigint, "@EventId" bigint) RETURNS void
+LANGUAGE sql AS $$
+    UPDATE save_the_date SET favorite_flag = 1 WHERE id = "@STDId" AND event_id = "@EventId"
+$$;
+
+-- The event's selected design is the one given; the others are no longer selected.
+CREATE FUNCTION "spStoreSTDSelect"("@STDId" bigint, "@EventId" bigint) RETURNS void
+LANGUAGE sql AS $$
+    UPDATE save_the_date SET selected_flag = CASE WHEN id = "@STDId" THEN 1 ELSE 0 END WHERE event_id = "@EventId"
+$$;
+
+CREATE FUNCTION "spInvalidSaveThedateDetails"("@STDId" bigint) RETURNS void
+LANGUAGE sql AS $$
+    UPDATE save_the_date_detail SET is_valid = 0 WHERE std_id = "@STDId"
+$$;
+
+-- Marks the design invalid, so that it is no longer listed.
+CREATE FUNCTION "spDeteleSaveTheDateTemplate"("@STDId" bigint, "@Eventd" bigint, "@UpdatedBy" bigint,
+    "@UpdatedOn" timestamp) RETURNS void
+LANGUAGE sql AS $$
+    UPDATE save_the_date SET is_valid = 0, updated_by = "@UpdatedBy", updated_on = "@UpdatedOn"
+    WHERE id = "@STDId" AND event_id = "@Eventd"
+$$;
