@@ -189,6 +189,9 @@ CREATE TABLE occasion (
     priority integer NOT NULL DEFAULT 0,
     event_image varchar(100) NOT NULL DEFAULT '',
     image_id bigint NOT NULL DEFAULT 0,
+    -- whether the occasion's menus and drinks are open to the guests' choice (1) or not (0)
+    menu_status integer NOT NULL DEFAULT 0,
+    drink_status integer NOT NULL DEFAULT 0,
     updated_by bigint,
     updated_on timestamp
 );
@@ -850,4 +853,261 @@ CREATE FUNCTION "spDeteleSaveTheDateTemplate"("@STDId" bigint, "@Eventd" bigint,
 LANGUAGE sql AS $$
     UPDATE save_the_date SET is_valid = 0, updated_by = "@UpdatedBy", updated_on = "@UpdatedOn"
     WHERE id = "@STDId" AND event_id = "@Eventd"
+$$;
+
+-- Menus and drinks ------------------------------------------------------------------------------
+
+CREATE TABLE menu_master (
+    id bigserial PRIMARY KEY,
+    menu_type varchar(100) NOT NULL
+);
+
+CREATE TABLE drink_master (
+    id bigserial PRIMARY KEY,
+    drink_type varchar(100) NOT NULL
+);
+
+-- A menu or drink an occasion offers, by name. One whose name is in the master list is a default
+-- one.
+CREATE TABLE occ_menu (
+    id bigserial PRIMARY KEY,
+    occ_id bigint NOT NULL,
+    menu_name varchar(100) NOT NULL,
+    created_by bigint NOT NULL DEFAULT 0,
+    updated_by bigint
+);
+
+CREATE TABLE occ_drink (
+    id bigserial PRIMARY KEY,
+    occ_id bigint NOT NULL,
+    drink_name varchar(100) NOT NULL,
+    created_by bigint NOT NULL DEFAULT 0,
+    updated_by bigint
+);
+
+CREATE FUNCTION "spGetMenuMaster"() RETURNS TABLE ("Id" bigint, "Menu_Type" varchar)
+LANGUAGE sql AS $$
+    SELECT id, menu_type FROM menu_master ORDER BY id
+$$;
+
+CREATE FUNCTION "spGetDrinkMaster"() RETURNS TABLE ("Id" bigint, "Drink_Type" varchar)
+LANGUAGE sql AS $$
+    SELECT id, drink_type FROM drink_master ORDER BY id
+$$;
+
+CREATE FUNCTION "spGetDrinkTypeJson"() RETURNS TABLE ("Id" bigint, "Drink_Type" varchar)
+LANGUAGE sql AS $$
+    SELECT id, drink_type FROM drink_master ORDER BY id
+$$;
+
+-- The occasion's menus; MenuId is the master menu of the same name (0 for none).
+CREATE FUNCTION "spGetOccMenu"("@OccId" bigint)
+RETURNS TABLE ("Id" bigint, "Occasion_Id" bigint, "MenuId" bigint, "Menu_Type" varchar, "IsDefault" integer)
+LANGUAGE sql AS $$
+    SELECT o.id, o.occ_id, coalesce(m.id, 0), o.menu_name, (m.id IS NOT NULL)::integer
+    FROM occ_menu o LEFT JOIN LATERAL (SELECT id FROM menu_master WHERE menu_type = o.menu_name ORDER BY id LIMIT 1) m ON true
+    WHERE o.occ_id = "@OccId" ORDER BY o.id
+$$;
+
+CREATE FUNCTION "spGetOccDrink"("@OccId" bigint)
+RETURNS TABLE ("Id" bigint, "Occasion_Id" bigint, "DrinkId" bigint, "Drink_Type" varchar, "IsDefault" integer)
+LANGUAGE sql AS $$
+    SELECT o.id, o.occ_id, coalesce(m.id, 0), o.drink_name, (m.id IS NOT NULL)::integer
+    FROM occ_drink o LEFT JOIN LATERAL (SELECT id FROM drink_master WHERE drink_type = o.drink_name ORDER BY id LIMIT 1) m ON true
+    WHERE o.occ_id = "@OccId" ORDER BY o.id
+$$;
+
+CREATE FUNCTION "spChangeOccMenuStatus"("@OccId" bigint, "@vStatus" integer) RETURNS void
+LANGUAGE sql AS $$
+    UPDATE occasion SET menu_status = "@vStatus" WHERE id = "@OccId"
+$$;
+
+CREATE FUNCTION "spChangeOccDrinkStatus"("@OccId" bigint, "@vStatus" integer) RETURNS void
+LANGUAGE sql AS $$
+    UPDATE occasion SET drink_status = "@vStatus" WHERE id = "@OccId"
+$$;
+
+CREATE FUNCTION "spStoreOccMenu_New"("@OccId" integer, "@MenuName" text, "@CreatedBy" bigint) RETURNS void
+LANGUAGE sql AS $$
+    INSERT INTO occ_menu (occ_id, menu_name, created_by) VALUES ("@OccId", "@MenuName", "@CreatedBy")
+$$;
+
+CREATE FUNCTION "spStoreOccDrink_New"("@OccId" integer, "@DrinkName" text, "@CreatedBy" bigint) RETURNS void
+LANGUAGE sql AS $$
+    INSERT INTO occ_drink (occ_id, drink_name, created_by) VALUES ("@OccId", "@DrinkName", "@CreatedBy")
+$$;
+
+CREATE FUNCTION "spUpdateOccMenu_New"("@OccMenuId" integer, "@OccId" integer, "@MenuName" text, "@UpdatedBy" bigint)
+RETURNS void
+LANGUAGE sql AS $$
+    UPDATE occ_menu SET menu_name = "@MenuName", updated_by = "@UpdatedBy" WHERE id = "@OccMenuId" AND occ_id = "@OccId"
+$$;
+
+CREATE FUNCTION "spUpdateOccDrink_New"("@OccDrinkId" integer, "@OccId" integer, "@DrinkName" text, "@UpdatedBy" bigint)
+RETURNS void
+LANGUAGE sql AS $$
+    UPDATE occ_drink SET drink_name = "@DrinkName", updated_by = "@UpdatedBy" WHERE id = "@OccDrinkId" AND occ_id = "@OccId"
+$$;
+
+CREATE FUNCTION "spDeleteOccMenu_New"("@OccMenuId" integer, "@OccId" integer, "@UserId" bigint) RETURNS void
+LANGUAGE sql AS $$
+    DELETE FROM occ_menu WHERE id = "@OccMenuId" AND occ_id = "@OccId"
+$$;
+
+CREATE FUNCTION "spDeleteOccDrink_New"("@OccDrinkId" integer, "@OccId" integer, "@UserId" bigint) RETURNS void
+LANGUAGE sql AS $$
+    DELETE FROM occ_drink WHERE id = "@OccDrinkId" AND occ_id = "@OccId"
+$$;
+
+-- Renames the menu in every occasion of the event.
+CREATE FUNCTION "spUpdateOccasionMenuAll"("@EventId" integer, "@MenuName" text, "@UpdatedBy" bigint, "@OldMenuName" text)
+RETURNS void
+LANGUAGE sql AS $$
+    UPDATE occ_menu SET menu_name = "@MenuName", updated_by = "@UpdatedBy"
+    WHERE menu_name = "@OldMenuName" AND occ_id IN (SELECT id FROM occasion WHERE event_id = "@EventId")
+$$;
+
+CREATE FUNCTION "spUpdateOccDrinkAll"("@EventId" integer, "@DrinkName" text, "@UpdatedBy" bigint, "@OldDrinkName" text)
+RETURNS void
+LANGUAGE sql AS $$
+    UPDATE occ_drink SET drink_name = "@DrinkName", updated_by = "@UpdatedBy"
+    WHERE drink_name = "@OldDrinkName" AND occ_id IN (SELECT id FROM occasion WHERE event_id = "@EventId")
+$$;
+
+-- Removes the menu from every occasion of the event.
+CREATE FUNCTION "spDeleteOccMenuAll"("@EventId" integer, "@MenuName" text, "@UpdatedBy" bigint) RETURNS void
+LANGUAGE sql AS $$
+    DELETE FROM occ_menu WHERE menu_name = "@MenuName" AND occ_id IN (SELECT id FROM occasion WHERE event_id = "@EventId")
+$$;
+
+-- The names of the menus the event's occasions offer, each once.
+CREATE FUNCTION "spGetOccMenu_New"("@EventId" bigint) RETURNS TABLE ("Menu_Name" varchar)
+LANGUAGE sql AS $$
+    SELECT DISTINCT menu_name FROM occ_menu WHERE occ_id IN (SELECT id FROM occasion WHERE event_id = "@EventId")
+    ORDER BY menu_name
+$$;
+
+CREATE FUNCTION "spGetOccDrink_New"("@EventId" bigint) RETURNS TABLE ("DrinkName" varchar)
+LANGUAGE sql AS $$
+    SELECT DISTINCT drink_name FROM occ_drink WHERE occ_id IN (SELECT id FROM occasion WHERE event_id = "@EventId")
+    ORDER BY drink_name
+$$;
+
+-- Dress codes -----------------------------------------------------------------------------------
+
+-- dress_type: 'Man' or 'Woman'.
+CREATE TABLE dress_master (
+    id bigserial PRIMARY KEY,
+    dress_code varchar(100) NOT NULL,
+    dress_type varchar(50) NOT NULL
+);
+
+CREATE TABLE occ_dress (
+    id bigserial PRIMARY KEY,
+    occasion_id bigint NOT NULL,
+    man_dress_code_id bigint NOT NULL,
+    woman_dress_code_id bigint NOT NULL,
+    is_valid integer NOT NULL DEFAULT 1
+);
+
+CREATE FUNCTION "spGetDressMaster"() RETURNS TABLE ("Id" bigint, "Dress_Code" varchar, "Dress_Type" varchar)
+LANGUAGE sql AS $$
+    SELECT id, dress_code, dress_type FROM dress_master ORDER BY id
+$$;
+
+CREATE FUNCTION "spGetDressCodeType"("@DressType" text) RETURNS TABLE ("Id" bigint, "Dress_Code" varchar)
+LANGUAGE sql AS $$
+    SELECT id, dress_code FROM dress_master WHERE dress_type = "@DressType" ORDER BY id
+$$;
+
+-- The occasion's dress code replaces the one it had.
+CREATE FUNCTION "spStoreOccDress"("@OccId" bigint, "@ManDressId" bigint, "@WomanDressId" bigint) RETURNS void
+LANGUAGE sql AS $$
+    UPDATE occ_dress SET is_valid = 0 WHERE occasion_id = "@OccId";
+    INSERT INTO occ_dress (occasion_id, man_dress_code_id, woman_dress_code_id)
+    VALUES ("@OccId", "@ManDressId", "@WomanDressId");
+$$;
+
+CREATE FUNCTION "spGetOccDressCode"("@OccId" bigint)
+RETURNS TABLE ("Id" bigint, "Occasion_Id" bigint, "ManDressCode_Id" bigint, "WomanDressCode_Id" bigint)
+LANGUAGE sql AS $$
+    SELECT id, occasion_id, man_dress_code_id, woman_dress_code_id FROM occ_dress
+    WHERE occasion_id = "@OccId" AND is_valid = 1 ORDER BY id
+$$;
+
+CREATE FUNCTION "spOccDressCodeInValid"("@OccId" bigint) RETURNS void
+LANGUAGE sql AS $$
+    UPDATE occ_dress SET is_valid = 0 WHERE occasion_id = "@OccId"
+$$;
+
+CREATE FUNCTION "spGetOccDressCodeMan"("@OccId" bigint)
+RETURNS TABLE ("Id" bigint, "Occasion_Id" bigint, "ManDressCode_Id" bigint, "Dress_Code" varchar)
+LANGUAGE sql AS $$
+    SELECT o.id, o.occasion_id, o.man_dress_code_id, d.dress_code
+    FROM occ_dress o JOIN dress_master d ON d.id = o.man_dress_code_id
+    WHERE o.occasion_id = "@OccId" AND o.is_valid = 1 ORDER BY o.id
+$$;
+
+CREATE FUNCTION "GetOccDressCodeWoman"("@OccId" bigint)
+RETURNS TABLE ("Id" bigint, "Occasion_Id" bigint, "WomanDressCode_Id" bigint, "Dress_Code" varchar)
+LANGUAGE sql AS $$
+    SELECT o.id, o.occasion_id, o.woman_dress_code_id, d.dress_code
+    FROM occ_dress o JOIN dress_master d ON d.id = o.woman_dress_code_id
+    WHERE o.occasion_id = "@OccId" AND o.is_valid = 1 ORDER BY o.id
+$$;
+
+-- Tables and chairs, continued ------------------------------------------------------------------
+
+-- How many people attend the occasion: its attending guests and their companions.
+CREATE FUNCTION "spOccUserCount"("@OccId" bigint, "@EventId" bigint) RETURNS bigint
+LANGUAGE sql AS $$
+    SELECT coalesce(sum(1 + g.comp_count), 0) FROM occ_guest g JOIN occasion o ON o.id = g.occ_id
+    WHERE g.occ_id = "@OccId" AND o.event_id = "@EventId" AND g.guest_status = 1
+$$;
+
+CREATE FUNCTION "spGetTableDetails"("@TableId" bigint)
+RETURNS TABLE ("Id" bigint, "Table_Type_Id" integer, "Chairs_per_Table" integer)
+LANGUAGE sql AS $$
+    SELECT id, table_type_id, chairs_per_table FROM table_master WHERE id = "@TableId"
+$$;
+
+CREATE FUNCTION "spUpdateTable"("@TableId" bigint, "@TableTypeId" integer, "@NoOfChair" integer, "@UpdatedBy" bigint,
+    "@UpdatedOn" timestamp) RETURNS void
+LANGUAGE sql AS $$
+    UPDATE table_master SET table_type_id = "@TableTypeId", chairs_per_table = "@NoOfChair", updated_by = "@UpdatedBy",
+        updated_on = "@UpdatedOn"
+    WHERE id = "@TableId"
+$$;
+
+CREATE FUNCTION "spUpdateTableNew"("@TableId" bigint, "@TableTypeId" integer, "@NoOfChair" integer, "@UpdatedBy" bigint,
+    "@UpdatedOn" timestamp, "@TableName" text) RETURNS void
+LANGUAGE sql AS $$
+    UPDATE table_master SET table_type_id = "@TableTypeId", chairs_per_table = "@NoOfChair", updated_by = "@UpdatedBy",
+        updated_on = "@UpdatedOn", table_name = "@TableName"
+    WHERE id = "@TableId"
+$$;
+
+-- The guests seated at the table.
+CREATE FUNCTION "spCheckTableChairAssign"("@TableId" bigint) RETURNS TABLE ("Guest_Id" bigint)
+LANGUAGE sql AS $$
+    SELECT guest_id FROM table_chair WHERE table_id = "@TableId" AND is_valid = 1 AND guest_id <> 0 ORDER BY chair_no, id
+$$;
+
+CREATE FUNCTION "spUpdateChairInvalid"("@ChairId" bigint) RETURNS void
+LANGUAGE sql AS $$
+    UPDATE table_chair SET is_valid = 0 WHERE id = "@ChairId"
+$$;
+
+CREATE FUNCTION "spGetEmptyChairByTableId"("@TableId" bigint) RETURNS TABLE ("Id" bigint)
+LANGUAGE sql AS $$
+    SELECT id FROM table_chair WHERE table_id = "@TableId" AND is_valid = 1 AND guest_id = 0 ORDER BY chair_no, id
+$$;
+
+-- Seats the guest on the table's first empty chair.
+CREATE FUNCTION "spStoreGuestEventAtten"("@EventId" bigint, "@GuestId" bigint, "@TableId" bigint) RETURNS void
+LANGUAGE sql AS $$
+    UPDATE table_chair SET guest_id = "@GuestId"
+    WHERE id = (SELECT c.id FROM table_chair c JOIN table_master t ON t.id = c.table_id
+                WHERE c.table_id = "@TableId" AND t.event_id = "@EventId" AND c.is_valid = 1 AND c.guest_id = 0
+                ORDER BY c.chair_no, c.id LIMIT 1)
 $$;
