@@ -1111,3 +1111,167 @@ LANGUAGE sql AS $$
                 WHERE c.table_id = "@TableId" AND t.event_id = "@EventId" AND c.is_valid = 1 AND c.guest_id = 0
                 ORDER BY c.chair_no, c.id LIMIT 1)
 $$;
+
+-- Guests, a user's events, event types, tasks, occasion order, role modules ---------------------
+
+-- The occasion's guests of the status (0 waiting, 1 attending, 2 not attending) who chose the menu
+-- and the drink; a menu or drink of 0 takes any.
+CREATE FUNCTION "spGetFilterGuest"("@GuestStatus" integer, "@MenuId" integer, "@DrinkId" integer, "@OccId" bigint,
+    "@EventId" bigint)
+RETURNS TABLE ("Occ_Id" bigint, "User_Id" bigint, "FirstName" varchar, "LastName" varchar, "CompCount" integer,
+               "UserImage" varchar)
+LANGUAGE sql AS $$
+    SELECT g.occ_id, g.user_id, u.first_name, u.last_name, g.comp_count, u.user_image
+    FROM occ_guest g JOIN users u ON u.id = g.user_id JOIN occasion o ON o.id = g.occ_id
+    WHERE g.occ_id = "@OccId" AND o.event_id = "@EventId" AND g.guest_status = "@GuestStatus"
+        AND ("@MenuId" = 0 OR g.menu_id = "@MenuId") AND ("@DrinkId" = 0 OR g.drink_id = "@DrinkId")
+    ORDER BY g.id
+$$;
+
+-- The event's people whose first or last name holds @SerchStr, by first name (@Orderby 1), last
+-- name (2) or as they were added (any other).
+CREATE FUNCTION "spGetEventUserOrderBy"("@EventId" bigint, "@Orderby" integer, "@SerchStr" text)
+RETURNS TABLE ("User_Id" bigint, "FirstName" varchar, "LastName" varchar, "Adult_Status" integer, "GenderId" integer)
+LANGUAGE sql AS $$
+    SELECT u.id, u.first_name, u.last_name, u.adult_status, u.gender_id
+    FROM user_event ue JOIN users u ON u.id = ue.user_id
+    WHERE ue.event_id = "@EventId"
+        AND (u.first_name ILIKE '%' || "@SerchStr" || '%' OR u.last_name ILIKE '%' || "@SerchStr" || '%')
+    ORDER BY CASE "@Orderby" WHEN 1 THEN u.first_name WHEN 2 THEN u.last_name END, ue.id
+$$;
+
+-- The user's occasions of the event: all (@Type 1), those listed in @OccId by comma (2) or those
+-- the user attends (3).
+CREATE FUNCTION "spGetUserAllOneOccByType"("@UserId" bigint, "@EventId" bigint, "@OccId" text, "@Type" integer)
+RETURNS TABLE ("Id" bigint, "Occ_Id" bigint, "Occ_Name" varchar, "Guest_Status" integer)
+LANGUAGE sql AS $$
+    SELECT g.id, g.occ_id, o.occ_name, g.guest_status
+    FROM occ_guest g JOIN occasion o ON o.id = g.occ_id
+    WHERE g.user_id = "@UserId" AND o.event_id = "@EventId"
+        AND ("@Type" = 1 OR ("@Type" = 2 AND o.id = ANY (string_to_array("@OccId", ',')::bigint[]))
+             OR ("@Type" = 3 AND g.guest_status = 1))
+    ORDER BY g.id
+$$;
+
+-- The occasions an RSVP schedule asks about.
+CREATE TABLE rsvp_schedule_occ (
+    id bigserial PRIMARY KEY,
+    rsvp_sch_id bigint NOT NULL,
+    occ_id bigint NOT NULL
+);
+
+CREATE FUNCTION "spGetRSVPScheduleOcc"("@RSVPSchId" bigint, "@EventId" bigint)
+RETURNS TABLE ("Occ_Id" bigint, "Occ_Name" varchar)
+LANGUAGE sql AS $$
+    SELECT o.id, o.occ_name FROM rsvp_schedule_occ r JOIN occasion o ON o.id = r.occ_id
+    WHERE r.rsvp_sch_id = "@RSVPSchId" AND o.event_id = "@EventId" ORDER BY r.id
+$$;
+
+CREATE FUNCTION "spStoreGuestImg"("@GuestId" bigint, "@GuestImg" text) RETURNS void
+LANGUAGE sql AS $$
+    UPDATE users SET user_image = "@GuestImg" WHERE id = "@GuestId"
+$$;
+
+-- The events of the user with this phone number.
+CREATE FUNCTION "spGetUserEventList"("@PhoneNumber" text)
+RETURNS TABLE ("Id" bigint, "AccountId" bigint, "Wedding_Name" varchar, "Wedding_Date" timestamp,
+               "WeddingImage" varchar)
+LANGUAGE sql AS $$
+    SELECT e.id, e.account_id, e.event_name, e.event_date, e.wedding_image
+    FROM users u JOIN user_event ue ON ue.user_id = u.id JOIN events e ON e.id = ue.event_id
+    WHERE u.phone_number = "@PhoneNumber" ORDER BY e.id
+$$;
+
+CREATE FUNCTION "spStoreWeddingImg"("@WeddingId" bigint, "@WeddingImg" text) RETURNS void
+LANGUAGE sql AS $$
+    UPDATE events SET wedding_image = "@WeddingImg" WHERE id = "@WeddingId"
+$$;
+
+CREATE FUNCTION "spGetEventTypeMaster"() RETURNS TABLE ("Id" bigint, "Event_Type" varchar)
+LANGUAGE sql AS $$
+    SELECT id, event_type FROM event_type ORDER BY id
+$$;
+
+CREATE FUNCTION "spGetEventSubTypeMaster"("@EventTypeId" bigint) RETURNS TABLE ("Id" bigint, "EventSub_Type" varchar)
+LANGUAGE sql AS $$
+    SELECT id, event_sub_type FROM event_sub_type WHERE event_type_id = "@EventTypeId" ORDER BY id
+$$;
+
+-- The occasions an event of a sub-type usually has, for an entity type.
+CREATE TABLE occ_type_master (
+    id bigserial PRIMARY KEY,
+    event_sub_type_id bigint NOT NULL,
+    entity_type integer NOT NULL,
+    occ_type varchar(100) NOT NULL
+);
+
+CREATE FUNCTION "spGetEventSubTypeOccByEntity"("@EventSubTypeId" bigint, "@EntityType" integer)
+RETURNS TABLE ("Id" bigint, "Occ_Type" varchar)
+LANGUAGE sql AS $$
+    SELECT id, occ_type FROM occ_type_master
+    WHERE event_sub_type_id = "@EventSubTypeId" AND entity_type = "@EntityType" ORDER BY id
+$$;
+
+CREATE FUNCTION "spGetTaskListDefault"()
+RETURNS TABLE ("Id" bigint, "DaysBefore" integer, "TaskList" varchar, "Category_Id" integer)
+LANGUAGE sql AS $$
+    SELECT id, days_before, task_list, category_id FROM task_default ORDER BY id
+$$;
+
+-- The event's undated occasions in their order.
+CREATE FUNCTION "spGetWODateOccList"("@EventId" bigint) RETURNS TABLE ("Id" bigint, "Occ_Name" varchar, "Event_Image" varchar)
+LANGUAGE sql AS $$
+    SELECT id, occ_name, event_image FROM occasion WHERE event_id = "@EventId" AND occ_date = '1900-01-01'
+    ORDER BY priority, id
+$$;
+
+-- Removes the occasion with its guests, its table set-up, tables and chairs.
+CREATE FUNCTION "spDeleteOccassion"("@OccId" bigint, "@EventId" bigint, "@UserId" bigint) RETURNS void
+LANGUAGE sql AS $$
+    DELETE FROM table_chair WHERE table_id IN (SELECT t.id FROM table_master t JOIN occ_table o ON o.id = t.occ_table_id
+                                               WHERE o.occ_id = "@OccId" AND o.event_id = "@EventId");
+    DELETE FROM table_master WHERE occ_table_id IN (SELECT id FROM occ_table WHERE occ_id = "@OccId" AND event_id = "@EventId");
+    DELETE FROM occ_table WHERE occ_id = "@OccId" AND event_id = "@EventId";
+    DELETE FROM occ_guest WHERE occ_id IN (SELECT id FROM occasion WHERE id = "@OccId" AND event_id = "@EventId");
+    DELETE FROM occasion WHERE id = "@OccId" AND event_id = "@EventId";
+$$;
+
+CREATE FUNCTION "spGetOccDetByOccId"("@OccId" bigint)
+RETURNS TABLE ("Id" bigint, "Venue_Id" bigint, "Venue_Name" varchar, "Venue_Addr" varchar, "Occ_Name" varchar,
+               "Occ_Date" timestamp, "Occ_Time" timestamp, "Discription" text, "Event_Image" varchar)
+LANGUAGE sql AS $$
+    SELECT o.id, o.venue_id, coalesce(v.venue_name, ''), coalesce(v.venue_address, ''), o.occ_name, o.occ_date,
+        o.occ_time, o.discription, o.event_image
+    FROM occasion o LEFT JOIN venue v ON v.id = o.venue_id WHERE o.id = "@OccId"
+$$;
+
+-- The venues of the event's occasions, each once.
+CREATE FUNCTION "spGetEventVanue"("@EventId" bigint)
+RETURNS TABLE ("Venue_Id" bigint, "Venue_Name" varchar, "Venue_Address" varchar)
+LANGUAGE sql AS $$
+    SELECT v.id, v.venue_name, v.venue_address FROM venue v
+    WHERE v.id IN (SELECT venue_id FROM occasion WHERE event_id = "@EventId") ORDER BY v.id
+$$;
+
+CREATE FUNCTION "spGetEventCurrentStatus"("@eventid" bigint) RETURNS varchar
+LANGUAGE sql AS $$
+    SELECT current_status FROM events WHERE id = "@eventid"
+$$;
+
+-- The modules a role is shown.
+CREATE TABLE module_master (
+    id bigserial PRIMARY KEY,
+    name varchar(100) NOT NULL
+);
+
+CREATE TABLE role_module (
+    id bigserial PRIMARY KEY,
+    role_id bigint NOT NULL,
+    module_id bigint NOT NULL
+);
+
+CREATE FUNCTION "spGetShowRoleModules"("@vRoleId" bigint) RETURNS TABLE ("ModuleId" bigint, "Name" varchar)
+LANGUAGE sql AS $$
+    SELECT m.id, m.name FROM role_module r JOIN module_master m ON m.id = r.module_id
+    WHERE r.role_id = "@vRoleId" ORDER BY m.id
+$$;
