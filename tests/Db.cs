@@ -97,6 +97,21 @@ namespace Event.Tests
 {
     static class Procedure
     {
+        /// <summary>Runs the action while EVENT_DB points where nothing listens.</summary>
+        public static void Unreachable(Action action)
+        {
+            string db = Environment.GetEnvironmentVariable("EVENT_DB");
+            Environment.SetEnvironmentVariable("EVENT_DB", "Data Source=tcp:127.0.0.1,1;User ID=event;Password=event;Connect Timeout=2");
+            try
+            {
+                action();
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("EVENT_DB", db);
+            }
+        }
+
         /// <summary>Runs the action while the stored procedure is missing from the database.</summary>
         public static void Missing(string name, Action action)
         {

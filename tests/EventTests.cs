@@ -37,6 +37,24 @@ namespace Event.Tests
         }
 
         [Fact]
+        public void DeleteEventReportsAMessageThePushServiceRefused()
+        {
+            Wedding w = new Wedding();
+            File.WriteAllText(w.Key, "");
+            Assert.Equal("{\"Success\":\"0\",\"data\":\"DeleteEvent :SendNotification :401 \"}", new EventMgntXMLJson().DeleteEvent(w.Id, w.Key));
+        }
+
+        [Fact]
+        public void GetDefImgListReportsAnUnreachableDatabaseAndLogsIt()
+        {
+            string json = null;
+            Procedure.Unreachable(() => json = new EventMgntXMLJson().GetDefImgList(424242));
+            Assert.StartsWith("GetDefImgList :DB_GetEventTypeAndSubTypeById :", json);
+            string log = File.ReadAllLines(Path.Combine(Environment.GetEnvironmentVariable("EVENT_LOG_DIR"), "Wedding.log")).Last();
+            Assert.EndsWith(json + " EventId :424242", log);
+        }
+
+        [Fact]
         public void GetBrideGroomDataByEventIdGivesTheCouple()
         {
             Wedding w = new Wedding();

@@ -143,18 +143,10 @@ namespace Event.Tests
         [Fact]
         public void DeleteSTDTemplateAnswersSuccess0WhenTheDatabaseIsUnreachable()
         {
-            string db = Environment.GetEnvironmentVariable("EVENT_DB");
-            Environment.SetEnvironmentVariable("EVENT_DB", "Data Source=tcp:127.0.0.1,1;User ID=event;Password=event;Connect Timeout=2");
-            try
-            {
-                JObject json = JObject.Parse(new SaveTheDate().DeleteSTDTemplate(1, 1, 1, 1));
-                Assert.Equal("0", (string)json["Success"]);
-                Assert.StartsWith("DeleteSTDTemplate :DB_InvalidSaveThedateDetails: ", (string)json["data"]);
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("EVENT_DB", db);
-            }
+            JObject json = null;
+            Procedure.Unreachable(() => json = JObject.Parse(new SaveTheDate().DeleteSTDTemplate(1, 1, 1, 1)));
+            Assert.Equal("0", (string)json["Success"]);
+            Assert.StartsWith("DeleteSTDTemplate :DB_InvalidSaveThedateDetails: ", (string)json["data"]);
         }
 
         [Fact]

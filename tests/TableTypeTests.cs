@@ -20,19 +20,12 @@ namespace Event.Tests
         [Fact]
         public void TableTypeJsonReportsAnUnreachableDatabase()
         {
-            string db = Environment.GetEnvironmentVariable("EVENT_DB");
-            Environment.SetEnvironmentVariable("EVENT_DB", "Data Source=tcp:127.0.0.1,1;User ID=event;Password=event;Connect Timeout=2");
-            try
-            {
-                EventMgntXMLJson events = new EventMgntXMLJson();
-                Assert.Equal("", events.TableTypeJson());
-                Assert.True(events.ErrorFlag);
-                Assert.StartsWith("TableTypeJson :", events.ErrorLog);
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("EVENT_DB", db);
-            }
+            EventMgntXMLJson events = new EventMgntXMLJson();
+            string json = null;
+            Procedure.Unreachable(() => json = events.TableTypeJson());
+            Assert.Equal("", json);
+            Assert.True(events.ErrorFlag);
+            Assert.StartsWith("TableTypeJson :", events.ErrorLog);
         }
     }
 }
