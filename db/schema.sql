@@ -1,6 +1,7 @@
 -- The project's database on PostgreSQL, standing in for SQL Server: its tables and every stored
 -- procedure the code calls, each a function named as in the C# with its parameters named as the
--- SqlParameters are. Loading this file again gives a clean database.
+-- SqlParameters are. A lookup that may find nothing returns a set, so that, as on SQL Server, no
+-- match gives no row. Loading this file again gives a clean database.
 DROP SCHEMA IF EXISTS public CASCADE;
 CREATE SCHEMA public;
 
@@ -96,7 +97,7 @@ LANGUAGE sql AS $$
     SELECT event_type_id, event_sub_type_id FROM events WHERE id = "@EventId"
 $$;
 
-CREATE FUNCTION "spGetEventName"("@EventId" bigint) RETURNS varchar
+CREATE FUNCTION "spGetEventName"("@EventId" bigint) RETURNS SETOF varchar
 LANGUAGE sql AS $$
     SELECT event_name FROM events WHERE id = "@EventId"
 $$;
@@ -106,7 +107,7 @@ LANGUAGE sql AS $$
     UPDATE events SET event_date = "@EventDate" WHERE id = "@EventId"
 $$;
 
-CREATE FUNCTION "spGetUserEventRole"("@UserId" bigint, "@EventId" bigint) RETURNS integer
+CREATE FUNCTION "spGetUserEventRole"("@UserId" bigint, "@EventId" bigint) RETURNS SETOF integer
 LANGUAGE sql AS $$
     SELECT role_id FROM user_event WHERE user_id = "@UserId" AND event_id = "@EventId" ORDER BY id LIMIT 1
 $$;
@@ -118,7 +119,7 @@ LANGUAGE sql AS $$
     WHERE user_id = ANY (string_to_array("@UserIds", ',')::bigint[]) ORDER BY id
 $$;
 
-CREATE FUNCTION "spCheckUserAttNotAttNoti"("@UserId" bigint) RETURNS integer
+CREATE FUNCTION "spCheckUserAttNotAttNoti"("@UserId" bigint) RETURNS SETOF integer
 LANGUAGE sql AS $$
     SELECT att_not_att_noti FROM users WHERE id = "@UserId"
 $$;
@@ -159,11 +160,12 @@ LANGUAGE sql AS $$
 $$;
 
 CREATE FUNCTION "spGetVenueId"("@VenueName" text, "@VenueAddress" text, "@VenuePhoto" text,
-    "@Latitude" text, "@Longitude" text, "@CreatedBy" bigint) RETURNS bigint
+    "@Latitude" text, "@Longitude" text, "@CreatedBy" bigint) RETURNS SETOF bigint
 LANGUAGE sql AS $$
-    SELECT max(id) FROM venue WHERE venue_name = "@VenueName" AND venue_address = "@VenueAddress"
+    SELECT id FROM venue WHERE venue_name = "@VenueName" AND venue_address = "@VenueAddress"
         AND venue_photo = "@VenuePhoto" AND latitude = "@Latitude" AND longitude = "@Longitude"
         AND created_by = "@CreatedBy"
+    ORDER BY id DESC LIMIT 1
 $$;
 
 CREATE FUNCTION "spUpdateVanueMaster"("@VenueId" bigint, "@VenueName" text, "@VenueAddress" text) RETURNS void
@@ -222,12 +224,13 @@ $$;
 
 CREATE FUNCTION "spGetEventIdByData"("@VenueId" bigint, "@EventDate" timestamp, "@EventTime" timestamp,
     "@EventName" text, "@Discription" text, "@CreatedBy" bigint, "@CreatedOn" timestamp, "@EventId" bigint)
-RETURNS bigint
+RETURNS SETOF bigint
 LANGUAGE sql AS $$
-    SELECT max(id) FROM occasion WHERE event_id = "@EventId" AND venue_id = "@VenueId"
+    SELECT id FROM occasion WHERE event_id = "@EventId" AND venue_id = "@VenueId"
         AND occ_date = "@EventDate" AND occ_time = "@EventTime" AND occ_name = "@EventName"
         AND discription IS NOT DISTINCT FROM "@Discription" AND created_by = "@CreatedBy"
         AND created_on = "@CreatedOn"
+    ORDER BY id DESC LIMIT 1
 $$;
 
 CREATE FUNCTION "spUpdateEvent"("@OccId" bigint, "@VenueId" bigint, "@EventDate" timestamp, "@EventTime" timestamp,
@@ -360,11 +363,12 @@ LANGUAGE sql AS $$
 $$;
 
 CREATE FUNCTION "spGetEventTableId"("@OccId" bigint, "@TableType" integer, "@NoOfTable" integer,
-    "@chairTable" integer, "@CreatedBy" bigint, "@CreatedOn" timestamp, "@EventId" bigint) RETURNS bigint
+    "@chairTable" integer, "@CreatedBy" bigint, "@CreatedOn" timestamp, "@EventId" bigint) RETURNS SETOF bigint
 LANGUAGE sql AS $$
-    SELECT max(id) FROM occ_table WHERE occ_id = "@OccId" AND event_id = "@EventId" AND table_type_id = "@TableType"
+    SELECT id FROM occ_table WHERE occ_id = "@OccId" AND event_id = "@EventId" AND table_type_id = "@TableType"
         AND no_of_tables = "@NoOfTable" AND chairs_per_table = "@chairTable" AND created_by = "@CreatedBy"
         AND created_on = "@CreatedOn"
+    ORDER BY id DESC LIMIT 1
 $$;
 
 CREATE FUNCTION "spUpdateEventTable"("@OccId" bigint, "@TableType" integer, "@NoOfTable" integer,
@@ -397,16 +401,17 @@ LANGUAGE sql AS $$
 $$;
 
 CREATE FUNCTION "spGetTableMasterId"("@TableId" bigint, "@TableName" text, "@EventId" bigint, "@NoOfChair" integer,
-    "@CreatedBy" bigint, "@CreatedOn" timestamp, "@TableTypeId" integer) RETURNS bigint
+    "@CreatedBy" bigint, "@CreatedOn" timestamp, "@TableTypeId" integer) RETURNS SETOF bigint
 LANGUAGE sql AS $$
-    SELECT max(id) FROM table_master WHERE occ_table_id = "@TableId" AND table_name = "@TableName"
+    SELECT id FROM table_master WHERE occ_table_id = "@TableId" AND table_name = "@TableName"
         AND event_id = "@EventId" AND chairs_per_table = "@NoOfChair" AND table_type_id = "@TableTypeId"
         AND created_by = "@CreatedBy" AND created_on = "@CreatedOn"
+    ORDER BY id DESC LIMIT 1
 $$;
 
--- The name of the event's latest table, which the next table's number follows; NULL when the
+-- The name of the event's latest table, which the next table's number follows; no row when the
 -- event has none yet.
-CREATE FUNCTION "spGetLastTableNameByOccId"("@OccId" bigint, "@EventId" bigint) RETURNS varchar
+CREATE FUNCTION "spGetLastTableNameByOccId"("@OccId" bigint, "@EventId" bigint) RETURNS SETOF varchar
 LANGUAGE sql AS $$
     SELECT table_name FROM table_master WHERE event_id = "@EventId" AND is_valid = 1 ORDER BY id DESC LIMIT 1
 $$;
@@ -1253,7 +1258,7 @@ LANGUAGE sql AS $$
     WHERE v.id IN (SELECT venue_id FROM occasion WHERE event_id = "@EventId") ORDER BY v.id
 $$;
 
-CREATE FUNCTION "spGetEventCurrentStatus"("@eventid" bigint) RETURNS varchar
+CREATE FUNCTION "spGetEventCurrentStatus"("@eventid" bigint) RETURNS SETOF varchar
 LANGUAGE sql AS $$
     SELECT current_status FROM events WHERE id = "@eventid"
 $$;
