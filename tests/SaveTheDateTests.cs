@@ -138,6 +138,7 @@ namespace Event.Tests
 
             Assert.Equal(new[] { second.ToString() }, JObject.Parse(new SaveTheDate().GetSaveTheDate(w.Id))["STDs"].Select(d => (string)d["STDId"]));
             Assert.Equal(0, new EventMgntDBHelper().GetEventSTDDetails(first).Rows.Count);
+            Assert.Equal(DateTime.Today, Db.Scalar("SELECT date_trunc('day', updated_on) FROM save_the_date WHERE id = $1", first));
         }
 
         [Fact]
