@@ -261,7 +261,7 @@ LANGUAGE sql AS $$
         o.event_image
     FROM occasion o LEFT JOIN venue v ON v.id = o.venue_id
     WHERE o.event_id = "@EventId"
-    ORDER BY o.occ_date = '1900-01-01', o.occ_date, o.occ_time, o.priority, o.id
+    ORDER BY o.occ_date = '1900-01-01', o.occ_date, o.priority, o.occ_time, o.id
 $$;
 
 -- The highest priority among the event's undated occasions; 0 when it has none.

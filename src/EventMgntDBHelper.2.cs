@@ -829,6 +829,7 @@ namespace Event
             SqlConnection cnn = null;
             try
             {
+                ClearErrors();
                 DataTable vTable = new DataTable();
                 vTable.Columns.Add("UserId");
                 string vSql = "spCheckTableChairAssign";

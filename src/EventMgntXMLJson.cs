@@ -491,11 +491,10 @@ namespace Event
                 else
                 {
                     EType = 2;
-                    cEvent = cSubEvent;
                 }
                 #endregion
 
-                DataTable dtTab = ocEM.GetDefImage(cEvent, EType);
+                DataTable dtTab = ocEM.GetDefImage(EType == 2 ? cSubEvent : cEvent, EType);
                 if (dtTab == null)
                 {
                     if (ocEM.ErrorFlag)

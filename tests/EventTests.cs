@@ -110,10 +110,12 @@ namespace Event.Tests
                 "{\"Id\":\"" + images[1] + "\",\"ImageUrl\":\"http://127.0.0.1/images/DefaultImage/" + w.Type + "/-100/b.jpg\"}]",
                 events.GetDefImgList(w.Id));
 
-            int sub = Db.Id("INSERT INTO event_sub_type (event_type_id, event_sub_type) VALUES ($1, 'Beach')", w.Type);
+            // An id apart from the type's, so that the URL shows which of the two stands where.
+            int sub = Db.Id("INSERT INTO event_sub_type (id, event_type_id, event_sub_type) VALUES ($1 + 1000, $1, 'Beach')", w.Type);
             int beach = Db.Id("INSERT INTO default_image (image_type, type_id, image_name) VALUES (2, $1, 'sea.jpg')", sub);
             Db.Scalar("UPDATE events SET event_sub_type_id = $1 WHERE id = $2", sub, w.Id);
-            Assert.Equal(new[] { beach.ToString() }, JArray.Parse(events.GetDefImgList(w.Id)).Select(i => (string)i["Id"]));
+            Assert.Equal("[{\"Id\":\"" + beach + "\",\"ImageUrl\":\"http://127.0.0.1/images/DefaultImage/" + w.Type + "/" + sub + "/-100/sea.jpg\"}]",
+                events.GetDefImgList(w.Id));
         }
 
         [Fact]

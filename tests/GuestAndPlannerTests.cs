@@ -136,7 +136,7 @@ namespace Event.Tests
         {
             Wedding w = new Wedding();
             DateTime undated = new DateTime(1900, 1, 1);
-            int mehndi = w.Occasion("Mehndi", undated), sangeet = w.Occasion("Sangeet", undated);
+            int mehndi = w.Occasion("Mehndi", undated, hour: 9), sangeet = w.Occasion("Sangeet", undated);
             int reception = w.Occasion("Reception", June12, venue: "Garden");
             Db.Scalar("UPDATE events SET current_status = 'Planning' WHERE id = $1", w.Id);
             EventMgntDBHelper db = new EventMgntDBHelper();
