@@ -22,6 +22,14 @@ namespace Event.Tests
             return command.ExecuteScalar();
         }
 
+        public static readonly DateTime June12 = new DateTime(2027, 6, 12);
+
+        /// <summary>The column's values, as text, in row order.</summary>
+        public static string[] Column(System.Data.DataTable table, string column)
+        {
+            return table.Rows.Cast<System.Data.DataRow>().Select(r => Convert.ToString(r[column])).ToArray();
+        }
+
         /// <summary>Inserts one row and returns its id.</summary>
         public static int Id(string sql, params object[] values)
         {

@@ -1,6 +1,7 @@
 using System.Data;
 using Newtonsoft.Json.Linq;
 using Xunit;
+using static Event.Tests.Db;
 
 namespace Event.Tests
 {
@@ -10,7 +11,7 @@ namespace Event.Tests
         public void DeleteEventRemovesTheEventAndTellsItsGuestsWhoAreUsers()
         {
             Wedding w = new Wedding();
-            int occ = w.Occasion("Reception", new DateTime(2027, 6, 12));
+            int occ = w.Occasion("Reception", June12);
             int stranger = Db.Id("INSERT INTO users (first_name, guest_type) VALUES ('Nina', 3)");
             Db.Id("INSERT INTO user_event (user_id, event_id) VALUES ($1, $2)", stranger, w.Id);
             Db.Id("INSERT INTO user_token (user_id, user_token) VALUES ($1, 'token-Nina')", stranger);
@@ -137,13 +138,13 @@ namespace Event.Tests
         {
             Wedding w = new Wedding();
             w.Occasion("Reception", new DateTime(2027, 6, 13), hour: 19);
-            w.Occasion("Ceremony", new DateTime(2027, 6, 12), hour: 11);
+            w.Occasion("Ceremony", June12, hour: 11);
             EventWeb web = new EventWeb();
 
             Assert.Equal(new[] { "Anna", "Ben" }, web.GetEventBrideGroom(w.Id).Rows.Cast<DataRow>().Select(r => (string)r["FirstName"]));
             Assert.Equal(new object[] { w.Type.ToString(), "Wedding" }, web.GetEventTypeName(w.Id).Rows[0].ItemArray);
             DataRow current = web.GetEventCurrentStatus(w.Id).Rows[0];
-            Assert.Equal(new DateTime(2027, 6, 12), current["EventDate"]);
+            Assert.Equal(June12, current["EventDate"]);
             Assert.Equal("11:30", ((DateTime)current["EventTime"]).ToString("HH:mm"));
         }
     }

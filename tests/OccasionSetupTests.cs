@@ -1,17 +1,11 @@
 using System.Data;
 using Xunit;
+using static Event.Tests.Db;
 
 namespace Event.Tests
 {
     public class OccasionSetupTests
     {
-        static readonly DateTime June12 = new DateTime(2027, 6, 12);
-
-        static string[] Column(DataTable table, string column)
-        {
-            return table.Rows.Cast<DataRow>().Select(r => Convert.ToString(r[column])).ToArray();
-        }
-
         [Fact]
         public void MenusAreAddedRenamedAcrossTheEventDeletedAndListed()
         {

@@ -1,13 +1,12 @@
 using System.Xml;
 using Newtonsoft.Json.Linq;
 using Xunit;
+using static Event.Tests.Db;
 
 namespace Event.Tests
 {
     public class OccasionTests
     {
-        static readonly DateTime June12 = new DateTime(2027, 6, 12);
-
         [Fact]
         public void StoreEventMasterStoresVenueImageTablesGuestsEventDateAndTasks()
         {
