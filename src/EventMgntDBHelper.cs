@@ -794,8 +794,22 @@ namespace Event
             {
                 ClearErrors();
                 string lStrQuery = "spStoreOccTable";
-                ocSql.ExecuteNonQuery(ocSql.connString(), CommandType.StoredProcedure, lStrQuery,
-                    OccTableParams(vOccId, vTableType, vNoOfTable, vChairsPerTable, vCreatedBy, vCreatedOn, vEventId));
+                SqlParameter[] lSqlParam = new SqlParameter[7];
+                lSqlParam[0] = new SqlParameter("@OccId", SqlDbType.BigInt);
+                lSqlParam[0].Value = vOccId;
+                lSqlParam[1] = new SqlParameter("@TableType", SqlDbType.Int);
+                lSqlParam[1].Value = vTableType;
+                lSqlParam[2] = new SqlParameter("@NoOfTable", SqlDbType.Int);
+                lSqlParam[2].Value = vNoOfTable;
+                lSqlParam[3] = new SqlParameter("@chairTable", SqlDbType.Int);
+                lSqlParam[3].Value = vChairsPerTable;
+                lSqlParam[4] = new SqlParameter("@CreatedBy", SqlDbType.BigInt);
+                lSqlParam[4].Value = vCreatedBy;
+                lSqlParam[5] = new SqlParameter("@CreatedOn", SqlDbType.DateTime);
+                lSqlParam[5].Value = vCreatedOn.ToString("yyyy-MM-dd HH:mm:ss");
+                lSqlParam[6] = new SqlParameter("@EventId", SqlDbType.BigInt);
+                lSqlParam[6].Value = vEventId;
+                ocSql.ExecuteNonQuery(ocSql.connString(), CommandType.StoredProcedure, lStrQuery, lSqlParam);
                 return true;
             }
             catch (Exception ex)
