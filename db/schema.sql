@@ -1053,7 +1053,7 @@ LANGUAGE sql AS $$
     WHERE o.occasion_id = "@OccId" AND o.is_valid = 1 ORDER BY o.id
 $$;
 
-CREATE FUNCTION "GetOccDressCodeWoman"("@OccId" bigint)
+CREATE FUNCTION "spGetOccDressCodeWoman"("@OccId" bigint)
 RETURNS TABLE ("Id" bigint, "Occasion_Id" bigint, "WomanDressCode_Id" bigint, "Dress_Code" varchar)
 LANGUAGE sql AS $$
     SELECT o.id, o.occasion_id, o.woman_dress_code_id, d.dress_code

@@ -327,7 +327,7 @@ namespace Event
                 vTable.Columns.Add("OccId");
                 vTable.Columns.Add("DressCodeId");
                 vTable.Columns.Add("DressCode");
-                string vSql = "GetOccDressCodeWoman";
+                string vSql = "spGetOccDressCodeWoman";
                 SqlParameter[] oParam = new SqlParameter[1];
                 oParam[0] = new SqlParameter("@OccId", SqlDbType.BigInt);
                 oParam[0].Value = vOccId;

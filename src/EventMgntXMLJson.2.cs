@@ -227,9 +227,9 @@ namespace Event
                         }
                     }
 
-                    // The default picture is copied only when the occasion folder does not have it
-                    // yet, so a picture already in place is kept.
-                    if (!System.IO.File.Exists(vDefaultimg))
+                    // The default picture is copied only when there is one and the occasion folder
+                    // does not have it yet, so a picture already in place is kept.
+                    if (sImgName != "" && !System.IO.File.Exists(vDefaultimg))
                     {
 
 
@@ -736,6 +736,8 @@ namespace Event
                 DateTime dtDeEventDate = new DateTime(1900, 1, 1);
                 DateTime dtDeEventTime = new DateTime(1900, 1, 1,00,00,00);
                 string sDeDiscription = string.Empty;
+                string sDeVenueName = string.Empty;
+                string sDeVenueAdd = string.Empty;
                 int iDeTableId = 0;
                 int iDeNoOfTable = 0;
                 int iDeChairsPerTable = 0;
@@ -748,6 +750,8 @@ namespace Event
                     dtDeEventDate = Convert.ToDateTime(odr["EventDate"]);
                     dtDeEventTime = Convert.ToDateTime(odr["EventTime"]);
                     sDeDiscription = Convert.ToString(odr["Discription"]);
+                    sDeVenueName = Convert.ToString(odr["VenueName"]);
+                    sDeVenueAdd = Convert.ToString(odr["VenueAddress"]);
                     iDeTableId = Convert.ToInt32(odr["TableTypeId"]);
                     iDeNoOfTable = Convert.ToInt32(odr["NoOfTable"]);
                     iDeChairsPerTable = Convert.ToInt32(odr["ChairTable"]);
@@ -759,11 +763,11 @@ namespace Event
                 
                 DateTime dtUp = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, DateTime.Now.Hour, DateTime.Now.Minute, DateTime.Now.Second);
                 // The occasion row is only rewritten, and a log entry made, when venue, name,
-                // date, time or description differs from the stored values. Exact DateTime
-                // equality is used, so a change in seconds alone also counts.
+                // date, time, description or the venue's name or address differs from the stored
+                // values. Exact DateTime equality is used, so a change in seconds alone also counts.
                 if ((iDeVenueId != vVenueId) || (sDeEventName != vEventName)
                     || (dtDeEventDate != vEventDate) || (dtDeEventTime != vEventTime)
-                    || (sDeDiscription != vDiscription))
+                    || (sDeDiscription != vDiscription) || (sDeVenueName != vVenueName) || (sDeVenueAdd != vVenueAdd))
                 {
 
 
@@ -815,10 +819,9 @@ namespace Event
                             {
                                 string sVenueName = Convert.ToString(odrv["VenueName"]);
                                 string sVenueAdd = Convert.ToString(odrv["VenueAddress"]);
-                                // The venue record is rewritten only when both the name and the
-                                // address differ from the stored ones. A change to just one of
-                                // them is not saved to the venue.
-                                if ((sVenueName != vVenueName) && (sVenueAdd != vVenueAdd))
+                                // The venue record is rewritten when the name or the address
+                                // differs from the stored one.
+                                if ((sVenueName != vVenueName) || (sVenueAdd != vVenueAdd))
                                 {
                                     bool blnv = ocVenue.UpdateVanueMaster(vVenueId, vVenueName, vVenueAdd);
                                     if (!blnv)
@@ -872,11 +875,8 @@ namespace Event
                                 }
                                 else
                                 {
-                                    // Unlike the create path, this loop keeps the latest real
-                                    // occasion date. Here it only decides whether any dated
-                                    // occasion exists, because the date written below is the
-                                    // edited vEventDate.
-                                    if (dtOccDate.Date < dtOcc.Date)
+                                    // As on create, the earliest real occasion date is kept.
+                                    if (dtOccDate.Date > dtOcc.Date)
                                     {
                                         dtOccDate = dtOcc.Date;
                                     }
@@ -885,9 +885,7 @@ namespace Event
                         }
                         if (dtOccDate.ToString("yyyy-MM-dd") != "1900-01-01")
                         {
-                            // The event date is set to the edited occasion date, not to the date
-                            // found by the loop above.
-                            bool blnUpstate = ocEM.UpdateEventDate(vEventId, vEventDate.Date);
+                            bool blnUpstate = ocEM.UpdateEventDate(vEventId, dtOccDate.Date);
                             if (!blnUpstate)
                             {
                                 throw new Exception(ocEM.ErrorLog);

@@ -56,6 +56,18 @@ namespace Event.Tests
         }
 
         [Fact]
+        public void StoreEventMasterStoresAnOccasionWhoseTypeHasNoDefaultImage()
+        {
+            Wedding w = new Wedding();
+            Db.Scalar("DELETE FROM default_image WHERE type_id = $1", w.Type);
+
+            int occ = w.Occasion("Reception", June12);
+
+            Assert.Equal("Table 2", new EventMgntDBHelper().GetLastTableNameByOccId(occ, w.Id));
+            Assert.Equal("", Db.Scalar("SELECT event_image FROM occasion WHERE id = $1", occ));
+        }
+
+        [Fact]
         public void EventMasterJsonListsTheOccasionsWithDatesTimesAndTableStatus()
         {
             Wedding w = new Wedding();
@@ -94,6 +106,7 @@ namespace Event.Tests
         public void UpdateEventMasterWritesChangesLogsThemMovesTasksAndNotifiesAttendingGuests()
         {
             Wedding w = new Wedding();
+            w.Occasion("Ceremony", June12.AddDays(5));
             int occ = w.Occasion("Reception", June12);
             int pushed = Wedding.Pushed().Length;
             DateTime july1 = new DateTime(2027, 7, 1);
@@ -107,7 +120,9 @@ namespace Event.Tests
                 new[] { "VenueName", "EventDate", "EventTime", "NoOfTable", "ChairTable" }.Select(k => (string)details[k]));
             Assert.Equal(June12, Db.Scalar("SELECT occ_date FROM occasion_log WHERE occ_id = $1", occ));
             Assert.Equal(2, Db.Scalar("SELECT no_of_tables FROM occ_table_log WHERE occ_id = $1", occ));
-            Assert.Equal(july1.AddDays(-30), Db.Scalar("SELECT task_date FROM task_mgnt WHERE event_id = $1", w.Id));
+            // The event keeps the date of its earliest occasion, and its tasks are due from that.
+            Assert.Equal(June12.AddDays(5), Db.Scalar("SELECT event_date FROM events WHERE id = $1", w.Id));
+            Assert.Equal(June12.AddDays(-25), Db.Scalar("SELECT task_date FROM task_mgnt WHERE event_id = $1", w.Id));
             string[] messages = Wedding.Pushed().Skip(pushed).ToArray();
             Assert.Equal(new[] { "token-Carl", "token-Anna", "token-Ben" }, messages.Select(m => (string)JObject.Parse(m)["to"]));
             JObject data = JObject.Parse((string)JObject.Parse(messages[1])["data"]["details"]);
@@ -117,7 +132,7 @@ namespace Event.Tests
         }
 
         [Fact]
-        public void UpdateEventMasterNotifiesNobodyForADescriptionAloneOrAGuestWhoOptedOut()
+        public void UpdateEventMasterSavesAVenueAddressAloneAndNotifiesNobodyForItADescriptionOrAGuestWhoOptedOut()
         {
             Wedding w = new Wedding();
             int occ = w.Occasion("Reception", June12);
@@ -125,14 +140,17 @@ namespace Event.Tests
             int pushed = Wedding.Pushed().Length;
             EventMgntXMLJson events = new EventMgntXMLJson();
 
+            events.UpdateEventMaster(occ, venue, June12, new DateTime(1900, 1, 1, 18, 30, 0), "Reception", "Dinner",
+                w.Host, w.TableType, 2, 3, w.Id, "Hall", "3 High St", w.Key);
+            Assert.Equal("3 High St", Db.Scalar("SELECT venue_address FROM venue WHERE id = $1", venue));
             events.UpdateEventMaster(occ, venue, June12, new DateTime(1900, 1, 1, 18, 30, 0), "Reception", "Lunch",
-                w.Host, w.TableType, 2, 3, w.Id, "", "", w.Key);
+                w.Host, w.TableType, 2, 3, w.Id, "Hall", "3 High St", w.Key);
             Assert.Equal("Lunch", Db.Scalar("SELECT discription FROM occasion WHERE id = $1", occ));
             Assert.Equal(pushed, Wedding.Pushed().Length);
 
             Db.Scalar("UPDATE users SET att_not_att_noti = 0 WHERE id IN ($1, $2)", w.Companion, w.Bride);
             events.UpdateEventMaster(occ, venue, June12, new DateTime(1900, 1, 1, 21, 0, 0), "Reception", "Lunch",
-                w.Groom, w.TableType, 2, 3, w.Id, "", "", w.Key);
+                w.Groom, w.TableType, 2, 3, w.Id, "Hall", "3 High St", w.Key);
             Assert.Equal(new[] { "token-Hana" }, Wedding.Pushed().Skip(pushed).Select(m => (string)JObject.Parse(m)["to"]));
         }
 
