@@ -5,7 +5,7 @@ using System.Drawing;
 
 namespace Event
 {
-    //  UPSTATE EVENT MAINTATINS
+    //  UPDATE EVENT MAINTAINS
     public partial class EventMgntXMLJson
     {
         public string StoreEventMaster(int vVenueId, DateTime vEventDate, DateTime vEventTime, string vEventName,
@@ -389,7 +389,7 @@ namespace Event
                     iTableCnt++;
                 }
 
-                //link event date with upstate event date
+                //link event date with updated event date
                 DateTime dtOccDate = new DateTime(1900, 1, 1);
                 DataTable dtoccdate = ocEM.GetOccReorderList(vEventId);
                 if (dtoccdate == null)
@@ -420,8 +420,8 @@ namespace Event
                 if (dtOccDate.ToString("yyyy-MM-dd") != "1900-01-01")
                 {
                     
-                    bool blnUpstate = ocEM.UpdateEventDate(vEventId, dtOccDate.Date);
-                    if (!blnUpstate)
+                    bool blnUpdate = ocEM.UpdateEventDate(vEventId, dtOccDate.Date);
+                    if (!blnUpdate)
                     {
                         throw new Exception(ocEM.ErrorLog);
                     }
@@ -851,13 +851,13 @@ namespace Event
                         // place in the undated ordering, so its priority is reset to 0.
                         if (dtDeEventDate.ToString("yyyy-MM-dd") == "1900-01-01")
                         {
-                            bool blnUpstatePri = ocEM.UpdateOccPriority(vEventId, vOccId, 0);
-                            if (!blnUpstatePri)
+                            bool blnUpdatePri = ocEM.UpdateOccPriority(vEventId, vOccId, 0);
+                            if (!blnUpdatePri)
                             {
                                 throw new Exception(ocEM.ErrorLog);
                             }
                         }
-                        //link event date with upstate event date
+                        //link event date with updated event date
                         DateTime dtOccDate = new DateTime(1900, 1, 1);
                         DataTable dtoccdate = ocEM.GetOccReorderList(vEventId);
                         if (dtoccdate == null)
@@ -885,8 +885,8 @@ namespace Event
                         }
                         if (dtOccDate.ToString("yyyy-MM-dd") != "1900-01-01")
                         {
-                            bool blnUpstate = ocEM.UpdateEventDate(vEventId, dtOccDate.Date);
-                            if (!blnUpstate)
+                            bool blnUpdate = ocEM.UpdateEventDate(vEventId, dtOccDate.Date);
+                            if (!blnUpdate)
                             {
                                 throw new Exception(ocEM.ErrorLog);
                             }

@@ -96,8 +96,8 @@ namespace Event
                 }
 
                 #region Bride Groom data getting
-                DataTable dtBrideGrroom = ocEM.GetBrideGroomDataByEventId(vEventId);
-                if (dtBrideGrroom == null)
+                DataTable dtBrideGroom = ocEM.GetBrideGroomDataByEventId(vEventId);
+                if (dtBrideGroom == null)
                 {
                     throw new Exception(ocEM.ErrorLog);
                 }
@@ -107,7 +107,7 @@ namespace Event
                 int groomId = 0;
                 string groomName = string.Empty;
 
-                foreach (DataRow rw in dtBrideGrroom.Rows)
+                foreach (DataRow rw in dtBrideGroom.Rows)
                 {
                     if (Convert.ToInt32(rw["UserType"]) == 3)
                     {
@@ -185,8 +185,8 @@ namespace Event
                             //Now getting the user token and sending the Notification
                             #region Update Message for Guest and User
 
-                            DataTable dt_gst_gst = ocTask.GetUserToken(Convert.ToString(Guest_Id));
-                            if (dt_gst_gst == null)
+                            DataTable dtGuestToken = ocTask.GetUserToken(Convert.ToString(Guest_Id));
+                            if (dtGuestToken == null)
                             {
                                 if (ocTask.ErrorFlag)
                                 {
@@ -194,7 +194,7 @@ namespace Event
                                 }
                             }
                             string token = string.Empty;
-                            foreach (DataRow row1 in dt_gst_gst.Rows)
+                            foreach (DataRow row1 in dtGuestToken.Rows)
                             {
                                 token = Convert.ToString(row1["UserToken"]);
                                 if (token != string.Empty)
@@ -238,8 +238,8 @@ namespace Event
             try
             {
                 ClearErrors();
-                string groomVal = "";
                 string brideVal = "";
+                string groomVal = "";
                 JsonArray ja = JsonConvert.Import<JsonArray>(vJson);
 
                 for (int i = 0; i < ja.Length; i++)
@@ -261,21 +261,21 @@ namespace Event
                             throw new Exception(ocGuestNew.ErrorLog);
                         }
                     }
-                    int gusetId = 0;
-                    int gusteType = 0;
+                    int guestId = 0;
+                    int guestType = 0;
                     if (dtGuestIdType.Rows.Count > 0)
                     {
                         foreach (DataRow row in dtGuestIdType.Rows)
                         {
-                            gusetId = Convert.ToInt32(row["GuestId"]);
-                            gusteType = Convert.ToInt32(row["GuestType"]);
+                            guestId = Convert.ToInt32(row["GuestId"]);
+                            guestType = Convert.ToInt32(row["GuestType"]);
                         }
                     }
                     #endregion
                     #region Update Guest
-                    if (gusteType == 1 || gusteType == 2)
+                    if (guestType == 1 || guestType == 2)
                     {
-                        Boolean updateUserDetails = ocEM.UpdateFirstNameUserDetails(FirstName, gusetId, LastName);
+                        Boolean updateUserDetails = ocEM.UpdateFirstNameUserDetails(FirstName, guestId, LastName);
                         if (!updateUserDetails)
                         {
                             if (ocEM.ErrorFlag)
@@ -286,7 +286,7 @@ namespace Event
                     }
                     else
                     {
-                        Boolean updateGueDetails = ocEM.UpdateFPDInOccGuestNonUser(gusetId, FirstName, PhoneNo, DialCode, LastName);
+                        Boolean updateGueDetails = ocEM.UpdateFPDInOccGuestNonUser(guestId, FirstName, PhoneNo, DialCode, LastName);
                         if (!updateGueDetails)
                         {
                             if (ocEM.ErrorFlag)
@@ -295,8 +295,8 @@ namespace Event
                             }
                         }
                     }
-                    Boolean Usertype = ocEM.UpdateUserType(UserEventId, UserType);
-                    if (!Usertype)
+                    Boolean updateUserType = ocEM.UpdateUserType(UserEventId, UserType);
+                    if (!updateUserType)
                     {
                         if (ocEM.ErrorFlag)
                         {
@@ -305,15 +305,15 @@ namespace Event
                     }
                     if (UserType == 3)
                     {
-                        groomVal = Convert.ToString(FirstName);
+                        brideVal = Convert.ToString(FirstName);
                     }
                     else
                     {
-                        brideVal = Convert.ToString(FirstName);
+                        groomVal = Convert.ToString(FirstName);
                     }
                     #endregion
                 }
-                string eventName = groomVal + " weds " + brideVal;
+                string eventName = brideVal + " weds " + groomVal;
                 Boolean updateEvent = ocEM.UpdateEventName(vEventId, eventName);
                 if (!updateEvent)
                 {

@@ -4,7 +4,7 @@ using System.Data;
 namespace Event
 {
     /// <summary>
-    /// Wraps EventDBWeb lookups; failures never throw to the caller but return null and set
+    /// Wraps EventMgntDBHelper lookups; failures never throw to the caller but return null and set
     /// ErrorFlag and ErrorLog, prefixed with the method name.
     /// </summary>
     public class EventWeb

@@ -44,7 +44,7 @@ namespace Event
         }
 
         /// <summary>
-        /// One EventMgnt instance serves every call. Its ErrorFlag and ErrorLog are read right
+        /// One EventMgntDBHelper instance serves every call. Its ErrorFlag and ErrorLog are read right
         /// after each call, before the next call on it can change them.
         /// </summary>
         Common.clsComman ocComm = new Common.clsComman();
@@ -84,7 +84,7 @@ namespace Event
                 }
                 if (flag == true)
                 {
-                    // A false result throws only when EventMgnt also set its ErrorFlag. False with
+                    // A false result throws only when EventMgntDBHelper also set its ErrorFlag. False with
                     // no error still counts as success.
                     bool flag1 = ocEM.InvalidSaveThedateTemplate(vSTDId, vEventId, vUserId);
                     if (flag1 == false)
@@ -481,10 +481,10 @@ namespace Event
                 // vSTDJson must be a JSON array of objects. Each element is turned back into text
                 // and parsed again as an object. Missing keys reach the store call as empty
                 // strings.
-                var deseriaojsondata = JsonConvert.Import<JsonArray>(vSTDJson);
-                for (int i = 0; i < deseriaojsondata.Length; i++)
+                var deserializedJsonData = JsonConvert.Import<JsonArray>(vSTDJson);
+                for (int i = 0; i < deserializedJsonData.Length; i++)
                 {
-                    JsonObject inputObj = JsonConvert.Import<JsonObject>(deseriaojsondata[i].ToString());
+                    JsonObject inputObj = JsonConvert.Import<JsonObject>(deserializedJsonData[i].ToString());
 
                     string vDataText = Convert.ToString(inputObj["Data"]);
                     string vImageSize = Convert.ToString(inputObj["ImageSize"]);
@@ -518,7 +518,7 @@ namespace Event
                     string row3 = Convert.ToString(inputObj["row3"]);
 
                     // The first argument 0 is passed as the id for AddSTDImgFillMaster. A return
-                    // of 0 throws only when EventMgnt flagged an error.
+                    // of 0 throws only when EventMgntDBHelper flagged an error.
                     int vFilterId = ocEM.AddSTDImgFillMaster(0, vSTDId, image_name, filter_id, zoom_count, row0, row1, row2, row3, vUserId);
                     if (vFilterId == 0)
                     {
@@ -792,7 +792,7 @@ namespace Event
         }
 
         /// <summary>
-        /// Persisting the favourite is left to EventMgnt. A false result becomes Success 0 with the
+        /// Persisting the favourite is left to EventMgntDBHelper. A false result becomes Success 0 with the
         /// logged message.
         /// </summary>
         public string StoreSTDFavorite(int vSTDId, int vEventId)
@@ -829,7 +829,7 @@ namespace Event
         }
 
         /// <summary>
-        /// Persisting the chosen card is left to EventMgnt. A false result becomes Success 0 with
+        /// Persisting the chosen card is left to EventMgntDBHelper. A false result becomes Success 0 with
         /// the logged message.
         /// </summary>
         public string StoreSTDSelect(int vSTDId, int vEventId)
