@@ -74,7 +74,7 @@ namespace Event
                 lSqlParam[4] = new SqlParameter("@CurrDate", SqlDbType.DateTime);
                 // The current time goes into a DateTime parameter as a string. Fractions of a
                 // second are dropped, so two calls within the same second get the same timestamp.
-                lSqlParam[4].Value = Convert.ToDateTime(System.DateTime.Now).ToString("yyyy-MM-dd HH:mm:ss");
+                lSqlParam[4].Value = System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
                 ocSql.ExecuteNonQuery(ocSql.connString(), CommandType.StoredProcedure, lStrQuery, lSqlParam);
                 return true;
             }
@@ -115,7 +115,7 @@ namespace Event
                 lSqlParam[9] = new SqlParameter("@UserId", SqlDbType.BigInt);
                 lSqlParam[9].Value = vUserId;
                 lSqlParam[10] = new SqlParameter("@CurrDate", SqlDbType.DateTime);
-                lSqlParam[10].Value = Convert.ToDateTime(System.DateTime.Now).ToString("yyyy-MM-dd HH:mm:ss");
+                lSqlParam[10].Value = System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
                 // ExecuteScalar returns the first column of the first row. Convert.ToInt32 turns a
                 // null result into 0, the same value the catch returns. So 0 means both "nothing
                 // returned" and "failed", and only ErrorFlag tells the two apart.
@@ -409,7 +409,7 @@ namespace Event
                 lSqlParam[2] = new SqlParameter("@UpdatedBy", SqlDbType.BigInt);
                 lSqlParam[2].Value = vUserId;
                 lSqlParam[3] = new SqlParameter("@UpdatedOn", SqlDbType.DateTime);
-                lSqlParam[3].Value = Convert.ToDateTime(System.DateTime.Now).ToString("yyyy-MM-dd HH:mm:ss");
+                lSqlParam[3].Value = System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
                 ocSql.ExecuteNonQuery(ocSql.connString(), CommandType.StoredProcedure, lStrQuery, lSqlParam);
                 return true;
             }
@@ -461,9 +461,8 @@ namespace Event
                 lSqlParam[5] = new SqlParameter("@CreatedBy", SqlDbType.BigInt);
                 lSqlParam[5].Value = vCreatedBy;
                 lSqlParam[6] = new SqlParameter("@CreatedOn", SqlDbType.DateTime);
-                // vCreateDate is already a DateTime, so Convert.ToDateTime returns it unchanged.
                 // Only the string format changes what is sent: whole seconds, no fraction.
-                lSqlParam[6].Value = Convert.ToDateTime(vCreateDate).ToString("yyyy-MM-dd HH:mm:ss");
+                lSqlParam[6].Value = vCreateDate.ToString("yyyy-MM-dd HH:mm:ss");
                 ocSql.ExecuteNonQuery(ocSql.connString(), CommandType.StoredProcedure, lStrQuery, lSqlParam);
                 return true;
             }

@@ -150,8 +150,7 @@ namespace Event
                     }
 
 
-                    DataTable dtImg = null;
-                    dtImg = ocEM.GetDefaultOccImgDetails(iInd, Convert.ToInt32(iEvent), iIndFlag);
+                    DataTable dtImg = ocEM.GetDefaultOccImgDetails(iInd, iEvent, iIndFlag);
                     if (dtImg == null)
                     {
                         if (ocEM.ErrorFlag)
@@ -162,7 +161,7 @@ namespace Event
                     if (dtImg.Rows.Count == 0)
                     {
                         iInd = niOccCount - 1;
-                        dtImg = ocEM.GetDefaultOccImgDetails(iInd, Convert.ToInt32(iEvent), iIndFlag);
+                        dtImg = ocEM.GetDefaultOccImgDetails(iInd, iEvent, iIndFlag);
                         if (dtImg == null)
                         {
                             if (ocEM.ErrorFlag)
@@ -535,12 +534,12 @@ namespace Event
                     Dictionary<string, string> li = new Dictionary<string, string>();
                     li.Add("EventId", Convert.ToString(iEventId));
                     li.Add("VenueId", Convert.ToString(iVenueId));
-                    li.Add("VenueName", Convert.ToString(sVenueName));
-                    li.Add("EventName", Convert.ToString(sEventName));
-                    li.Add("EventDate", Convert.ToDateTime(dtEventDate).ToString("dd-MM-yyyy"));
-                    li.Add("EventTime", Convert.ToDateTime(dtEventTime).ToString("HH:mm"));
-                    li.Add("Discription", Convert.ToString(sDiscription));
-                    li.Add("ImageURL", Convert.ToString(sImageUrl));
+                    li.Add("VenueName", sVenueName);
+                    li.Add("EventName", sEventName);
+                    li.Add("EventDate", dtEventDate.ToString("dd-MM-yyyy"));
+                    li.Add("EventTime", dtEventTime.ToString("HH:mm"));
+                    li.Add("Discription", sDiscription);
+                    li.Add("ImageURL", sImageUrl);
                     // TableStatus is "1" when the occasion has at least one table row, otherwise
                     // "0".
                     if (odtChk.Rows.Count > 0)
@@ -628,20 +627,20 @@ namespace Event
                         Dictionary<string, string> li = new Dictionary<string, string>();
                         li.Add("EventId", Convert.ToString(iEventId));
                         li.Add("VenueId", Convert.ToString(iVenueId));
-                        li.Add("VenueName", Convert.ToString(sVenueName));
-                        li.Add("EventName", Convert.ToString(sEventName));
-                        li.Add("EventDate", Convert.ToDateTime(dtEventDate).ToString("dd-MM-yyyy"));
-                        li.Add("EventTime", Convert.ToDateTime(dtEventTime).ToString("HH:mm"));
-                        li.Add("Discription", Convert.ToString(sDiscription));
+                        li.Add("VenueName", sVenueName);
+                        li.Add("EventName", sEventName);
+                        li.Add("EventDate", dtEventDate.ToString("dd-MM-yyyy"));
+                        li.Add("EventTime", dtEventTime.ToString("HH:mm"));
+                        li.Add("Discription", sDiscription);
                         li.Add("TableTypeId", Convert.ToString(iTableTypeId));
-                        li.Add("TableType", Convert.ToString(sTableType));
+                        li.Add("TableType", sTableType);
                         li.Add("NoOfTable", Convert.ToString(iNoOfTable));
                         li.Add("ChairTable", Convert.ToString(iChairtable));
                         li.Add("AttendCount", Convert.ToString(iAttendCount));
                         li.Add("NotAttendCount", Convert.ToString(iNotAttendCount));
                         li.Add("WaitingCount", Convert.ToString(iWaitingCount));
-                        li.Add("ImageURL", Convert.ToString(sImageUrl));
-                        li.Add("VenueAddress", Convert.ToString(sVenueAddress));
+                        li.Add("ImageURL", sImageUrl);
+                        li.Add("VenueAddress", sVenueAddress);
                         Main.Add(li);
                     }
                 }
@@ -653,7 +652,7 @@ namespace Event
                     string sVenueName = Convert.ToString(odr["VenueName"]);
                     Dictionary<string, string> li = new Dictionary<string, string>();
                     li.Add("VenueId", Convert.ToString(iVenueId));
-                    li.Add("VenueName", Convert.ToString(sVenueName));
+                    li.Add("VenueName", sVenueName);
                     MainVenue.Add(li);
 
                 }
@@ -664,7 +663,7 @@ namespace Event
                     string sTableTypeName = Convert.ToString(odr["TableTypeName"]);
                     Dictionary<string, string> li = new Dictionary<string, string>();
                     li.Add("TableTypeId", Convert.ToString(iTableTypeId));
-                    li.Add("TableTypeName", Convert.ToString(sTableTypeName));
+                    li.Add("TableTypeName", sTableTypeName);
                     MainTableType.Add(li);
                 }
                 Dictionary<string, object> Root = new Dictionary<string, object>();
@@ -1013,15 +1012,13 @@ namespace Event
                                     if (sUserToken != string.Empty)
                                     {
                                         //send notification
-                                        string sReminderDate = "01-01-1900";
-                                        string sMsg = string.Empty;
                                         // If no bride or groom row was found, the name slots stay
                                         // empty strings in the message.
-                                        sMsg = sBride+" and "+sGroom+" have made changes to their "+vEventName+"…come and have a peep!";
+                                        string sMsg = sBride+" and "+sGroom+" have made changes to their "+vEventName+"…come and have a peep!";
                                         Dictionary<string, object> dctmsg = new Dictionary<string, object>();
                                         dctmsg.Add("Message", sMsg);
                                         string sjson = giveJson(dctmsg);
-                                        string sNJson = ocGuest.JsonForSendNotification(vEventId, sjson, Convert.ToInt32(iUserId), "UpdateOccasion", vOccId);
+                                        string sNJson = ocGuest.JsonForSendNotification(vEventId, sjson, iUserId, "UpdateOccasion", vOccId);
                                         // A null payload with no error flag does not stop the
                                         // send; it goes on with null.
                                         if (sNJson == null)
@@ -1068,8 +1065,7 @@ namespace Event
         /// </summary>
         private string giveJson(object convertme)
         {
-            string resultjson = Jayrock.Json.Conversion.JsonConvert.ExportToString(convertme);
-            return resultjson;
+            return Jayrock.Json.Conversion.JsonConvert.ExportToString(convertme);
         }
 
         

@@ -160,7 +160,7 @@ namespace Event
                         {
 
                             #region Get Role based on the Guest Id and Event Id
-                            int eventRole = ocGuestNew.GetUserEventRole(Convert.ToInt32(guestId), Convert.ToInt32(vEventId));
+                            int eventRole = ocGuestNew.GetUserEventRole(guestId, vEventId);
                             if (eventRole == 0)
                             {
                                 if (ocGuestNew.ErrorFlag)
@@ -305,11 +305,11 @@ namespace Event
                     }
                     if (UserType == 3)
                     {
-                        brideVal = Convert.ToString(FirstName);
+                        brideVal = FirstName;
                     }
                     else
                     {
-                        groomVal = Convert.ToString(FirstName);
+                        groomVal = FirstName;
                     }
                     #endregion
                 }
@@ -426,7 +426,6 @@ namespace Event
                     {
                         int Id = Convert.ToInt32(row["Id"]);
                         string ImageName = Convert.ToString(row["ImageName"]);
-                        string imgUrlAvailable = string.Empty;
                         string imgUrlAvailable100 = string.Empty;
                         string strURl = "";
                         if (ImageName != "")
@@ -452,7 +451,7 @@ namespace Event
 
 
                 }
-                return giveJson(resultData); ;
+                return giveJson(resultData);
             }
             catch (Exception Ex)
             {
@@ -510,7 +509,6 @@ namespace Event
                         int Id = Convert.ToInt32(row["Id"]);
                         string ImageName = Convert.ToString(row["ImageName"]);
                         string imgUrlAvailable100 = string.Empty;
-                        string strURl = "";
                         if (ImageName != "")
                         {
                             if (cSubEvent == 0)
@@ -531,7 +529,7 @@ namespace Event
 
 
                 }
-                return giveJson(resultData); ;
+                return giveJson(resultData);
             }
             catch (Exception Ex)
             {
@@ -614,7 +612,7 @@ namespace Event
                     string venueName = Convert.ToString(row["VenueName"]);
                     Dictionary<string, string> resultDatas = new Dictionary<string, string>();
                     resultDatas.Add("VenueId", Convert.ToString(venueId));
-                    resultDatas.Add("VenueName", Convert.ToString(venueName));
+                    resultDatas.Add("VenueName", venueName);
                     resultData.Add(resultDatas);
                 }
                 Dictionary<string, object> resultDatas1 = new Dictionary<string, object>();
@@ -751,7 +749,7 @@ namespace Event
                     string TableTypeName = Convert.ToString(row["TableTypeName"]);
                     Dictionary<string, string> resultDatas = new Dictionary<string, string>();
                     resultDatas.Add("TableTypeId", Convert.ToString(TableTypeId));
-                    resultDatas.Add("TableTypeName", Convert.ToString(TableTypeName));
+                    resultDatas.Add("TableTypeName", TableTypeName);
                     resultData.Add(resultDatas);
                 }
                 Dictionary<string, object> resultDatas1 = new Dictionary<string, object>();

@@ -61,8 +61,7 @@ namespace Event
         /// </summary>
         private string giveJson(object convertme)
         {
-            string jsonData = Jayrock.Json.Conversion.JsonConvert.ExportToString(convertme);
-            return jsonData;
+            return Jayrock.Json.Conversion.JsonConvert.ExportToString(convertme);
         }
         /// <summary>
         /// Reports {"Success":"1","data":""} whenever neither check throws. The template step runs
@@ -146,7 +145,7 @@ namespace Event
                         string vDirectoryPath = ocComm.GetURL() + "SaveTheDateMaster";
                         vImgURL = vDirectoryPath + "//" + vSTDImage;
                     }
-                    data2.Add("ImageURL", Convert.ToString(vImgURL));
+                    data2.Add("ImageURL", vImgURL);
                     data1.Add(data2);
                 }
                 Dictionary<string, object> data = new Dictionary<string, object>();
@@ -292,7 +291,6 @@ namespace Event
                     else if (vImageFlag == 5)
                     {
                         DateTime now = new DateTime(2026, 5, 29);
-                        String str1 = "";
 
                             // Both branches give the same date, so templates 5 and 6 currently
                             // render like every other template.
@@ -301,9 +299,7 @@ namespace Event
                                 now = new DateTime(2026, 5, 29);
                             }
 
-                        str1 = HumanisedDate(now);
-
-                        data2.Add("Data", str1);
+                        data2.Add("Data", HumanisedDate(now));
                     }
                     else if (vImageFlag == 6)
                     {
@@ -315,11 +311,11 @@ namespace Event
                     }
                     // Layout values pass through as strings, so the client gets them exactly as
                     // they are stored.
-                    data2.Add("ImageSize", Convert.ToString(vImageSize));
-                    data2.Add("ImageFont", Convert.ToString(vImageFont));
-                    data2.Add("ImageColor", Convert.ToString(vImageColor));
-                    data2.Add("ImagehorizonX", Convert.ToString(vImagehorizonX));
-                    data2.Add("ImageverticalY", Convert.ToString(vImageverticalY));
+                    data2.Add("ImageSize", vImageSize);
+                    data2.Add("ImageFont", vImageFont);
+                    data2.Add("ImageColor", vImageColor);
+                    data2.Add("ImagehorizonX", vImagehorizonX);
+                    data2.Add("ImageverticalY", vImageverticalY);
                     data2.Add("ImageFlag", Convert.ToString(vImageFlag));
                     // Background images come from "SaveTheDateBackGround". An empty BackGroundImg
                     // leaves ImageURL blank.
@@ -329,7 +325,7 @@ namespace Event
                         string vDirectoryPath = ocComm.GetURL() + "SaveTheDateBackGround";
                         vImgURL = vDirectoryPath + "//" + vBackGroundImg;
                     }
-                    data2.Add("ImageURL", Convert.ToString(vImgURL));
+                    data2.Add("ImageURL", vImgURL);
 
 
                     data1.Add(data2);
@@ -369,7 +365,7 @@ namespace Event
                         string vDirectoryPath = ocComm.GetURL() + "SaveTheDateBackGround";
                         vImgURL = vDirectoryPath + "//" + vImageFrame;
                     }
-                    data2.Add("ImageURL", Convert.ToString(vImgURL));
+                    data2.Add("ImageURL", vImgURL);
 
                     List<Dictionary<string, object>> data1_Fill = new List<Dictionary<string, object>>();
                     DataTable dt_Shap = ocEM.GetSTDImgFillShape(vSTDIFId);
@@ -508,7 +504,7 @@ namespace Event
                 // object. filter_id must convert to an int, or the method fails.
                 if(vFiltJson != "")
                 {
-                    JsonObject inputObj = JsonConvert.Import<JsonObject>(vFiltJson.ToString());
+                    JsonObject inputObj = JsonConvert.Import<JsonObject>(vFiltJson);
                     string zoom_count = Convert.ToString(inputObj["zoom_count"]);
                     string image_name = Convert.ToString(inputObj["image_name"]);
                     int filter_id = Convert.ToInt32(inputObj["filter_id"]);
@@ -578,7 +574,7 @@ namespace Event
                         // design 40 and "a.png" give SaveTheDate//12//40//a.png.
                         vImgURL = vDirectoryPath + "//" + vEventId + "//" + vSTDId + "//" + vSTDImage;
                     }
-                    data2.Add("ImageURL", Convert.ToString(vImgURL));
+                    data2.Add("ImageURL", vImgURL);
                     data2.Add("FavoriteFlag", Convert.ToString(vFavoriteFlag));
                     data2.Add("SelectedFlag", Convert.ToString(vSelectedFlag));
                     data1.Add(data2);
@@ -656,11 +652,11 @@ namespace Event
                         data2.Add("Data", vDataText);
                     }
 
-                    data2.Add("ImageSize", Convert.ToString(vImageSize));
-                    data2.Add("ImageFont", Convert.ToString(vImageFont));
-                    data2.Add("ImageColor", Convert.ToString(vImageColor));
-                    data2.Add("ImagehorizonX", Convert.ToString(vImagehorizonX));
-                    data2.Add("ImageverticalY", Convert.ToString(vImageverticalY));
+                    data2.Add("ImageSize", vImageSize);
+                    data2.Add("ImageFont", vImageFont);
+                    data2.Add("ImageColor", vImageColor);
+                    data2.Add("ImagehorizonX", vImagehorizonX);
+                    data2.Add("ImageverticalY", vImageverticalY);
                     data2.Add("ImageFlag", Convert.ToString(vImageFlag));
                     string vImgURL = string.Empty;
                     // Every layer carries the same background URL, taken from the design's base
@@ -670,7 +666,7 @@ namespace Event
                         string vDirectoryPath = ocComm.GetURL() + "SaveTheDateBackGround";
                         vImgURL = vDirectoryPath + "//" + vBackGroundImage;
                     }
-                    data2.Add("ImageURL", Convert.ToString(vImgURL));
+                    data2.Add("ImageURL", vImgURL);
                     data2.Add("ImageId", Convert.ToString(vId));
                     data1.Add(data2);
                 }
@@ -702,7 +698,7 @@ namespace Event
                         string vDirectoryPath = ocComm.GetURL() + "SaveTheDate";
                         vImgURL = vDirectoryPath + "//" + vEventId + "//" + vSTDId + "//" + image_name;
                     }
-                    data2.Add("ImageURL", Convert.ToString(vImgURL));
+                    data2.Add("ImageURL", vImgURL);
 
                     data2.Add("FilterId", Convert.ToInt32(dr["FilterId"]));
                     data2.Add("zoom_count", Convert.ToString(dr["ZoomCount"]));
@@ -746,7 +742,7 @@ namespace Event
                         string vDirectoryPath = ocComm.GetURL() + "SaveTheDateBackGround";
                         vImgURL = vDirectoryPath + "//" + vImageFrame;
                     }
-                    data2.Add("ImageURL", Convert.ToString(vImgURL));
+                    data2.Add("ImageURL", vImgURL);
 
                     List<Dictionary<string, object>> data1_Fill = new List<Dictionary<string, object>>();
                     DataTable dt_Shap = ocEM.GetSTDImgFillShape(vSTDIFId);
