@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using System.Data.SqlClient;
-using System.Data.OleDb;
 using Core;
 
 namespace Event

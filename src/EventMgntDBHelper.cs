@@ -4,7 +4,6 @@ using Jayrock.Json.Conversion;
 using System;
 using System.Data;
 using System.Data.SqlClient;
-using System.Drawing.Imaging;
 using Guest;
 using Budgets;
 using Common;
